@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds references only; no behaviour.
+/// </summary>
+public class StressPumpParent : MonoBehaviour
+{
+    public StressedPump StressedPump;
+
+    public ClipHead Cliphead;
+}
