@@ -32,7 +32,7 @@ public class FurChildNode : MonoBehaviour
         Rigidbody2D.velocity = RootNode.GrowDirection * 30f;
         if (RootNode.OnFurNodeBrokenFromRootCallBack != null)
         {
-            RootNode.OnFurNodeBrokenFromRootCallBack(RootNode, this, this.FurIndex);
+            RootNode.OnFurNodeBrokenFromRootCallBack.Invoke(RootNode, this, this.FurIndex);
         }
     }
 
@@ -151,7 +151,7 @@ public class FurChildNode : MonoBehaviour
             // throws.
             if (RootNode.OnFurNodeTouchedCallBack != null)
             {
-                RootNode.OnFurNodeTouchedCallBack(RootNode, this, this.FurIndex);
+                RootNode.OnFurNodeTouchedCallBack.Invoke(RootNode, this, this.FurIndex);
             }
             RootNode.ClipHeadEnter(coll.gameObject);
         }
@@ -177,7 +177,7 @@ public class FurChildNode : MonoBehaviour
             }
             if (RootNode.OnFurNodeTouchStayCallBack != null)
             {
-                RootNode.OnFurNodeTouchStayCallBack(RootNode, this, this.FurIndex);
+                RootNode.OnFurNodeTouchStayCallBack.Invoke(RootNode, this, this.FurIndex);
             }
         }
     }
@@ -192,7 +192,7 @@ public class FurChildNode : MonoBehaviour
             _touchingClipHeadsOnTheRight.Remove(coll.gameObject.GetComponent<ClipHead>());
             if (RootNode.OnFurNodeTouchLeftCallBack != null)
             {
-                RootNode.OnFurNodeTouchLeftCallBack(RootNode, this, this.FurIndex);
+                RootNode.OnFurNodeTouchLeftCallBack.Invoke(RootNode, this, this.FurIndex);
             }
             RootNode.ClipHeadExit(coll.gameObject);
         }

@@ -692,7 +692,7 @@ public class GameplayManager : MonoBehaviour {
         LanguageSettingPanel.HidePanel();
         PlayerPrefs.SetInt("CurrentLanguageSetting", language);
         PlayerPrefs.Save();
-        SingletonScriptableObject<LocalizationData>.Entity.ChangeLanguage((AvailableLanguage) language);
+        SingletonScriptableObject<LocalizationData>.Entity.SetLanguage((AvailableLanguage) language);
     }
 
     public void StartGame() {

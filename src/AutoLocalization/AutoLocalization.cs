@@ -36,7 +36,11 @@ namespace AutoLocalization
 		Swedish,
 		Norwegian,
 
-		Unused
+		Unused,
+
+		// Appended after Unused so existing values keep their file columns.
+		Italian,
+		ChineseTw
 	};
 
 	[System.Serializable]
@@ -59,7 +63,7 @@ namespace AutoLocalization
 	}
 
 	[CreateAssetMenu(fileName = "LocalizationData", menuName = "AutoLocalization/LocalizationData", order = 1)]
-	public class LocalizationData : ScriptableObject
+	public class LocalizationData : SingletonScriptableObject<LocalizationData>
 	{
 		public AvailableLanguage CurrentLanguage = AvailableLanguage.English;
 		public List<AvailableLanguage> AvailableLanguages = new List<AvailableLanguage>()
@@ -89,6 +93,12 @@ namespace AutoLocalization
 
 		public Dictionary<string, Dictionary<AvailableLanguage, string>> CachedTranslations;
 		public List<string> CachedFlatTranslations = new List<string>();
+
+		// Loads the text as soon as the asset is loaded or created.
+		void OnEnable()
+		{
+			BuildCache();
+		}
 
 		public void SetLanguage(AvailableLanguage language)
 		{
