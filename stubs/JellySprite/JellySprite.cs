@@ -5,10 +5,13 @@ using UnityEngine;
 
 public class JellySprite : MonoBehaviour
 {
-    // One physics point of the body.
+    // One physics point of the body; serializable, so a copied skin keeps its points.
+    [System.Serializable]
     public class ReferencePoint
     {
-        public Rigidbody2D Body2D { get; private set; }
+        public Rigidbody2D Body2D;
+
+        public ReferencePoint() { }
 
         public ReferencePoint(Rigidbody2D body)
         {
