@@ -17,6 +17,7 @@ namespace Example
 
         public static List<GameLevel> Prefabs()
         {
+            _plainNode = null;
             _breakEffect = Engine.MakePrefab(new GameObject("FurBreakFromRootEffect"));
             _breakEffect.AddComponent<SelfDestroy>().Delay = 1f;
             return new List<GameLevel> { Intro(), Level1(), Level2() };

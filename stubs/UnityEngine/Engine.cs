@@ -34,7 +34,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, event and setting of the previous run.</summary>
         public static void Reset()
         {
-            foreach (var go in _objects.ToList()) go.destroyed = true;
+            foreach (var go in _objects.ToList())
+            {
+                go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+            }
             _objects.Clear();
             _pendingDestroy.Clear();
             _pendingAwake.Clear();
