@@ -20,7 +20,15 @@ namespace Example
             _plainNode = null;
             _breakEffect = Engine.MakePrefab(new GameObject("FurBreakFromRootEffect"));
             _breakEffect.AddComponent<SelfDestroy>().Delay = 1f;
-            return new List<GameLevel> { Intro(), Level1(), Level2() };
+            var levels = new List<GameLevel> { Intro(), Level1() };
+            levels.AddRange(LevelsPassion.Build());
+            levels.AddRange(LevelsHappy.Build());
+            levels.AddRange(LevelsLazy.Build());
+            levels.AddRange(LevelsAnger.Build());
+            levels.AddRange(LevelsSad.Build());
+            levels.AddRange(LevelsNothing.Build());
+            levels.AddRange(LevelsTrailer.Build());
+            return levels;
         }
 
         /// <summary>A level root with its dialogue text, its break effect and a skin whose top edge is
@@ -147,13 +155,6 @@ namespace Example
             level.HintCountDownTime = 10f;
             foreach (var x in new[] { -12f, 0f, 12f })
                 Strand(level, "Strand" + x, x).OnBrokenFromRootCallBack.AddListener(r => GameplayManager.Instance.CaptureSharingSreenShoot(0.5f));
-            return level;
-        }
-
-        static GameLevel Level2()
-        {
-            var level = Level(2);
-            Fill.Refs(level.gameObject.AddComponent<PassionLogic>());
             return level;
         }
     }
