@@ -98,7 +98,7 @@ namespace Example
 
         void Tap(string name)
         {
-            var collider = UnityEngine.Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.gameObject.name == name && c.enabled);
+            var collider = UnityEngine.Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.gameObject.name.Replace("(Clone)", "") == name && c.enabled);
             if (collider == null) { Console.WriteLine("nothing to tap: " + name); return; }
             var p = Camera.main.WorldToScreenPoint(collider.bounds.center);
             Input.SetFingers(new Vector2(p.x, p.y));

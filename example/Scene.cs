@@ -176,8 +176,7 @@ namespace Example
             var panel = Add<T>(parent, name);
             Fill.Refs(panel);
             var panelObject = (GameObject)typeof(T).GetField("Panel").GetValue(panel);
-            foreach (Transform part in panel.transform)
-                if (part != panelObject.transform) part.SetParent(panelObject.transform, false);
+            IntoPanel(panel, panelObject);
             foreach (var pair in buttons(panel))
             {
                 var existing = typeof(T).GetField(pair.Key)?.GetValue(panel);
@@ -188,11 +187,19 @@ namespace Example
             return panel;
         }
 
+        /// <summary>Puts the panel's parts under its Panel object, so that they show and hide with it.</summary>
+        static void IntoPanel(Component panel, GameObject panelObject)
+        {
+            foreach (Transform part in panel.transform)
+                if (part != panelObject.transform) part.SetParent(panelObject.transform, false);
+        }
+
         static LanguagePanel BuildLanguagePanel(Transform parent)
         {
             var panel = Add<LanguagePanel>(parent, "LanguagePanel");
             panel.LanguageSelectionButtons = new List<LanguageSelectionButton>();
             Fill.Refs(panel, "FirstButton");
+            IntoPanel(panel, panel.Panel);
             foreach (AvailableLanguage language in Enum.GetValues(typeof(AvailableLanguage)))
             {
                 if (language == AvailableLanguage.Unused || language == AvailableLanguage.Italian || language == AvailableLanguage.ChineseTw) continue;
@@ -214,6 +221,7 @@ namespace Example
             var panel = Add<LevelSelectionPanel>(parent, "LevelSelectionPanel");
             panel.LevelSelectionButtons = new List<LevelSelectionButton>();
             Fill.Refs(panel);
+            IntoPanel(panel, panel.Panel);
             foreach (var id in GameConstant.LevelIdMap.Where(id => id != 0).Concat(new[] { 106, 107, 108 }))
             {
                 var button = Add<LevelSelectionButton>(panel.Panel.transform, "Level" + id);
