@@ -84,8 +84,8 @@ namespace Example
             gm.LevelMenu = BuildLevelMenu(t);
             gm.SocialPanel = Panel<SocialPanel>(t, "SocialPanel", p => new Dictionary<string, UnityAction>
             {
-                {"Facebook", p.OpenFacebook}, {"Twitter", p.OpenTwitter}, {"Instagram", p.OpenInstagram},
-                {"Wechat", p.OpenWechat}, {"Weibo", p.OpenWeibo}, {"Discord", p.OpenDiscord},
+                {"FacebookButton", p.OpenFacebook}, {"TwitterButton", p.OpenTwitter}, {"Instagram", p.OpenInstagram},
+                {"WeChatButton", p.OpenWechat}, {"WeiboButton", p.OpenWeibo}, {"Discord", p.OpenDiscord},
                 {"Telegram", p.OpenTelegram}, {"RateGame", p.RateGame}, {"OpenStore", p.OpenStore}, {"CloseSocial", p.HidePanel}
             });
             gm.IAPPanel = Panel<IAPPanel>(t, "IAPPanel", p => new Dictionary<string, UnityAction>
@@ -183,6 +183,9 @@ namespace Example
                 if (existing is Button b) b.onClick.AddListener(pair.Value);
                 else Button((existing as GameObject)?.transform.parent ?? panelObject.transform, pair.Key, pair.Value);
             }
+            // Effects wait for their moment.
+            foreach (var field in typeof(T).GetFields().Where(f => f.Name.EndsWith("Particle") && f.FieldType == typeof(GameObject)))
+                ((GameObject)field.GetValue(panel)).SetActive(false);
             panelObject.SetActive(false);
             return panel;
         }
