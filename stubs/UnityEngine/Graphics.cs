@@ -125,6 +125,14 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length = 1f;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    /// <summary>A call to a method of the scripts on the animator's object, at a time into the clip.</summary>
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
     }
 
     public struct AnimatorStateInfo
@@ -137,7 +145,8 @@ namespace UnityEngine
         public AnimationClip clip;
     }
 
-    /// <summary>Keeps its parameters and triggers; its one state's time does not move by itself.</summary>
+    /// <summary>Keeps its parameters and triggers; its one state's time does not move by itself. Its clip's
+    /// events are sent to the scripts on its object once it has played to them since it was enabled.</summary>
     public class Animator : Behaviour
     {
         public AnimationClip clip = new AnimationClip();
@@ -151,6 +160,19 @@ namespace UnityEngine
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { normalizedTime = normalizedTime };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer) => new[] { new AnimatorClipInfo { clip = clip } };
+
+        float _played;
+
+        void OnEnable() { _played = 0f; }
+
+        void Update()
+        {
+            var from = _played;
+            _played += Time.deltaTime * speed;
+            foreach (var e in clip.events)
+                if (e.time >= from && e.time < _played)
+                    foreach (var script in GetComponents<MonoBehaviour>()) Messages.Send(script, e.functionName);
+        }
     }
 
     public class AudioClip : Object
