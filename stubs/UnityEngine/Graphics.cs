@@ -125,6 +125,14 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length = 1f;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    /// <summary>A call, by method name, to the scripts on the animator's object when playback passes time.</summary>
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
     }
 
     public struct AnimatorStateInfo
@@ -137,12 +145,15 @@ namespace UnityEngine
         public AnimationClip clip;
     }
 
-    /// <summary>Keeps its parameters and triggers; its one state's time does not move by itself.</summary>
+    /// <summary>Keeps its parameters and triggers, and plays its one state's clip once a frame, held at
+    /// either end, sending the clip's events it passes.</summary>
     public class Animator : Behaviour
     {
         public AnimationClip clip = new AnimationClip();
         public float normalizedTime;
         public float speed = 1f;
+        /// <summary>The float parameter the state's speed is multiplied by, as set in the controller; none by default.</summary>
+        public string speedParameter;
         public string lastTrigger;
         public System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
 
@@ -151,6 +162,19 @@ namespace UnityEngine
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { normalizedTime = normalizedTime };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer) => new[] { new AnimatorClipInfo { clip = clip } };
+
+        void Update()
+        {
+            var from = normalizedTime;
+            var rate = speed * (speedParameter == null ? 1f : GetFloat(speedParameter));
+            normalizedTime = Mathf.Clamp01(normalizedTime + rate * Time.deltaTime / clip.length);
+            foreach (var e in clip.events)
+            {
+                var at = e.time / clip.length;
+                if (from < at && at <= normalizedTime || normalizedTime <= at && at < from)
+                    foreach (var mb in GetComponents<MonoBehaviour>()) Messages.Send(mb, e.functionName);
+            }
+        }
     }
 
     public class AudioClip : Object

@@ -1,0 +1,129 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The levels run by HappyLogic, played through the example's scene: happy (101), surprise
+/// (102), kind (104) and love (105).</summary>
+public class LevelsHappyTests
+{
+    static Play Start(int id)
+    {
+        var play = new Play(1000).ToMenu();
+        play.StartLevel(id);
+        return play;
+    }
+
+    /// <summary>One finger held on a strand's node for a while, then lifted.</summary>
+    static void Hold(Play play, FurChildNode node, float seconds)
+    {
+        Input.SetFingers(Play.ScreenPoint(node.transform.position));
+        play.Wait(seconds);
+        Input.SetFingers();
+        Engine.Step();
+    }
+
+    [Fact]
+    public void HappyPlaysItsMusicAndEachTouchBreaksAStrandAndDropsItsFace()
+    {
+        var play = Start(101);
+        var happy = play.Logic<HappyLogic>();
+        Assert.True(happy.HappyBGM.isPlaying);
+
+        for (int i = 0; i < 4; i++)
+        {
+            var strand = play.Strand("HappyStrand" + i);
+            var face = strand.LastNode.GetComponentInChildren<HappyNodeLogic>();
+            Assert.Equal(happy.FaceColors[i], face.FaceSpriteRenderer.color);
+            Hold(play, strand.ChildrenNodes[2], 0.1f);
+
+            Assert.True(strand.BrokenFromRoot);
+            Assert.True(face.Rigidbody2D.simulated && face.CircleCollider2D.enabled);
+            Assert.Equal(play.Level.transform, face.transform.parent);
+            Assert.True(happy.HappyLaughAudioSources[i].startedAt >= 0f);
+        }
+        Assert.True(play.Level.LevelFinished);
+
+        // More faces spring up, a pair every quarter second.
+        play.Wait(1.1f);
+        Assert.Equal(4 + 8, play.Level.GetComponentsInChildren<HappyNodeLogic>().Length);
+    }
+
+    [Fact]
+    public void SurpriseStrandBreakSetsOffThePartyAndUnlocksItsMenuTitle()
+    {
+        var play = Start(102);
+        var happy = play.Logic<HappyLogic>();
+
+        play.Pluck(play.Strand("SurpriseStrand"));
+
+        Assert.True(happy.SurpriseEffect.activeSelf);
+        Assert.False(happy.SurpriseEffect3.activeSelf);
+        Assert.True(play.Level.LevelFinished);
+        Assert.Equal("Surprise", play.Manager.LevelMenu.LevelMenuItems.First(i => i.LevelId == 102).LevelTitle.text);
+        play.Wait(2.1f);
+        Assert.True(happy.SurpriseEffect2.activeSelf && happy.SurpriseEffect3.activeSelf);
+        Assert.Equal("Surprise!", play.Manager.GameLevelTopDialogueText.text);
+    }
+
+    [Fact]
+    public void KindLiftPulledDownPicksUpTheChickAndSpringingBackSendsItHome()
+    {
+        var play = Start(104);
+        var happy = play.Logic<HappyLogic>();
+        var strand = play.Strand("KindStrand");
+        var lift = strand.LastNode.GetComponent<KindLiftLogic>();
+        var chick = GameObject.Find("Chick").transform;
+
+        // Pulled down past the chick: the strand stops at the chick's height.
+        play.Pluck(strand, 1, 40f, 2f);
+        Assert.True(strand.LastNode.transform.position.y > -30f);
+        Assert.Equal(chick, lift.Chicken);
+        Assert.False(play.Level.LevelFinished);
+
+        play.Wait(5f);
+        Assert.True(play.Level.LevelFinished);
+        Assert.Equal(happy.ChickFinalDestination.position, chick.position);
+        Assert.Equal("Thank you!", chick.GetComponentInChildren<TextMesh>().text);
+    }
+
+    [Fact]
+    public void HoldingTheHeartsHandsFocusDownToTheFirstAndFinishesLove()
+    {
+        var play = Start(105);
+        var happy = play.Logic<HappyLogic>();
+        var strand = play.Strand("HeartStrand");
+        HeartNodeLogic Heart(int i) => strand.ChildrenNodes[i].GetComponent<HeartNodeLogic>();
+        Assert.Equal(Heart(6), happy.CurrentHeartNodeLogic);
+
+        // Let go halfway: the hearts play back to the last one.
+        Hold(play, strand.ChildrenNodes[3], 1.2f);
+        Assert.Equal(Heart(4), happy.CurrentHeartNodeLogic);
+        play.Wait(2f);
+        Assert.Equal(Heart(6), happy.CurrentHeartNodeLogic);
+        Assert.Equal(0f, Heart(5).Animator.normalizedTime);
+
+        Hold(play, strand.ChildrenNodes[3], 3.6f);
+        Assert.True(happy.LoveParticle.gameObject.activeSelf);
+        Assert.False(play.Level.LevelFinished);
+        play.Wait(3.1f);
+        Assert.True(play.Level.LevelFinished);
+    }
+
+    [Fact]
+    public void LoveSupportPanelDeclinedGoesOnThroughTheDialogueAndTheRatePanelToTheEnd()
+    {
+        var play = Start(105);
+        play.Logic<HappyLogic>().ShowLoveIAPPanel();
+        play.Wait(1.2f);
+
+        Assert.True(play.Click("NoLoveButton"));
+        play.Wait(2f);
+        Assert.Equal("We made this game with care.", play.Manager.FullScreenDialogueText.text);
+        play.Wait(12f);
+        Assert.True(play.Manager.RateGamePanel.Panel.activeSelf);
+        play.Wait(1f);
+        Assert.True(play.Click("NoButton"));
+        play.Wait(2f);
+        Assert.True(play.Level.LevelFinished);
+    }
+}
