@@ -128,7 +128,7 @@ namespace UnityEngine
         public AnimationEvent[] events = new AnimationEvent[0];
     }
 
-    /// <summary>A call to a method of the scripts on the animator's object, at a time into the clip.</summary>
+    /// <summary>A call, by method name, to the scripts on the animator's object when playback passes time.</summary>
     public class AnimationEvent
     {
         public float time;
@@ -145,13 +145,15 @@ namespace UnityEngine
         public AnimationClip clip;
     }
 
-    /// <summary>Keeps its parameters and triggers; its one state's time does not move by itself. Its clip's
-    /// events are sent to the scripts on its object once it has played to them since it was enabled.</summary>
+    /// <summary>Keeps its parameters and triggers, and plays its one state's clip once a frame, held at
+    /// either end, sending the clip's events it passes.</summary>
     public class Animator : Behaviour
     {
         public AnimationClip clip = new AnimationClip();
         public float normalizedTime;
         public float speed = 1f;
+        /// <summary>The float parameter the state's speed is multiplied by, as set in the controller; none by default.</summary>
+        public string speedParameter;
         public string lastTrigger;
         public System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
 
@@ -161,17 +163,17 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { normalizedTime = normalizedTime };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer) => new[] { new AnimatorClipInfo { clip = clip } };
 
-        float _played;
-
-        void OnEnable() { _played = 0f; }
-
         void Update()
         {
-            var from = _played;
-            _played += Time.deltaTime * speed;
+            var from = normalizedTime;
+            var rate = speed * (speedParameter == null ? 1f : GetFloat(speedParameter));
+            normalizedTime = Mathf.Clamp01(normalizedTime + rate * Time.deltaTime / clip.length);
             foreach (var e in clip.events)
-                if (e.time >= from && e.time < _played)
-                    foreach (var script in GetComponents<MonoBehaviour>()) Messages.Send(script, e.functionName);
+            {
+                var at = e.time / clip.length;
+                if (from < at && at <= normalizedTime || normalizedTime <= at && at < from)
+                    foreach (var mb in GetComponents<MonoBehaviour>()) Messages.Send(mb, e.functionName);
+            }
         }
     }
 
