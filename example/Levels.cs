@@ -145,16 +145,22 @@ namespace Example
             return fur;
         }
 
-        /// <summary>Three plain strands; the level ends when all have broken. The first break takes the
-        /// sharing screenshot.</summary>
+        /// <summary>Two strands with a light bulb each (PassionLogic.PopLightBulb); the level ends when
+        /// both have broken.</summary>
         static GameLevel Level1()
         {
             var level = Level(1);
             level.UseHint = true;
             level.UseDefaultHint = true;
             level.HintCountDownTime = 10f;
-            foreach (var x in new[] { -12f, 0f, 12f })
-                Strand(level, "Strand" + x, x).OnBrokenFromRootCallBack.AddListener(r => GameplayManager.Instance.CaptureSharingSreenShoot(0.5f));
+            var passion = level.gameObject.AddComponent<PassionLogic>();
+            foreach (var x in new[] { -8f, 8f })
+            {
+                var strand = Strand(level, "Strand" + x, x);
+                strand.GameObjectParam1 = Scene.Child(level.transform, "LightBulb" + x, false);
+                strand.OnBrokenFromRootCallBack.AddListener(passion.PopLightBulb);
+            }
+            Fill.Refs(passion);
             return level;
         }
     }

@@ -10,7 +10,7 @@ public class PluckTests
     {
         var play = new Play().ToMenu();
         play.StartLevel(1);
-        var strand = play.Strand("Strand0");
+        var strand = play.Strand("Strand-8");
 
         play.Pluck(strand);
 
@@ -23,7 +23,7 @@ public class PluckTests
     {
         var play = new Play().ToMenu();
         play.StartLevel(1);
-        var strand = play.Strand("Strand0");
+        var strand = play.Strand("Strand-8");
         var node = (Vector2)strand.ChildrenNodes[3].transform.position;
 
         play.Drag(new[] { node }, Vector2.up * 10f, 0.5f);
@@ -43,7 +43,7 @@ public class PluckTests
     {
         var play = new Play().ToMenu();
         play.StartLevel(1);
-        var strand = play.Strand("Strand0");
+        var strand = play.Strand("Strand-8");
         var c = (Vector2)strand.ChildrenNodes[3].transform.position;
         Vector2 a = c + new Vector2(-0.6f, 0.6f), b = c + new Vector2(0.6f, -0.6f);
         Input.SetFingers(Play.ScreenPoint(a), Play.ScreenPoint(b));
