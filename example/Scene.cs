@@ -143,9 +143,13 @@ namespace Example
 
             control._shaverPart2ShaverPlug = Add<ShaverPlug>(control.transform, "ShaverPart2");
             Fill.Refs(control._shaverPart2ShaverPlug);
+            // The tags and the plug's collider that the hurry level's charger and fur nodes look for.
+            control._shaverPart2ShaverPlug.tag = "ShaverPlug";
+            control._shaverPart2ShaverPlug.gameObject.AddComponent<BoxCollider2D>();
             control._shaverPart1ShaverLogic = Add<ShaverLogic>(control.transform, "ShaverPart1");
             control._shaverPart1ShaverLogic.ShaverPlug = control._shaverPart2ShaverPlug;
             control._shaverPart1ShaverLogic.Collider2D = control._shaverPart1ShaverLogic.gameObject.AddComponent<BoxCollider2D>();
+            control._shaverPart1ShaverLogic.tag = "Shaver";
             Fill.Refs(control._shaverPart1ShaverLogic);
 
             control.StressPump = Add<StressPumpParent>(control.transform, "StressPump");

@@ -146,15 +146,20 @@ namespace UnityEngine
                 rb.Integrate(dt);
 
             var colliders = Colliders();
+            // Boxes and bodies are worked out once a step; pairs whose boxes miss are skipped first.
+            var min = colliders.Select(c => (Vector2)c.bounds.min).ToList();
+            var max = colliders.Select(c => (Vector2)c.bounds.max).ToList();
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
+                    if (min[i].x > max[j].x || min[j].x > max[i].x || min[i].y > max[j].y || min[j].y > max[i].y) continue;
                     var a = colliders[i];
                     var b = colliders[j];
                     if (a.gameObject == b.gameObject) continue;
-                    var ra = a.attachedRigidbody;
-                    if (ra != null && ra == b.attachedRigidbody) continue;
+                    var ra = bodies[i];
+                    if (ra != null && ra == bodies[j]) continue;
                     if (Overlap(a, b)) now.Add((a, b));
                 }
 
