@@ -78,5 +78,36 @@ public class StoryTests
         Assert.Equal(1, play.Level.LevelId);
     }
 
+    [Fact]
+    public void ReachingCuriousInStoryModeStepsOnToListen()
+    {
+        var play = new Play(levelBeated: 405).ToMenu();
+        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
+        play.Wait(16f);
+
+        Assert.Equal(502, play.Level.LevelId);
+        Assert.True(play.Level.InStoryMode);
+        Assert.True(play.Manager.LevelMenu.LevelMenuItems.First(item => item.LevelId == 501).Unlocked);
+    }
+
+    [Fact]
+    public void FinishingProcrastinationRelabelsItsMenuItemOnTheWayToTheNextLevel()
+    {
+        var play = new Play(levelBeated: 105).ToMenu();
+        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
+        play.Wait(11f);
+        Assert.Equal(201, play.Level.LevelId);
+
+        play.Pluck(play.Strand("ProcrastinationStrand"), 5);
+        for (var i = 0; i < 30 && !play.Manager.ScreenshootButton.interactable; i++) play.Wait(0.5f);
+        play.Click("CloseSharingWindow");
+        play.Wait(14f);
+
+        var ids = play.Manager.LevelMenu.LevelMenuItems.Select(item => item.LevelId).ToList();
+        Assert.Contains(205, ids);
+        Assert.DoesNotContain(201, ids);
+        Assert.Equal(202, play.Level.LevelId);
+    }
+
     static AutoLocalization.LocalizationData LocalizationData() => AutoLocalization.LocalizationData.Entity;
 }
