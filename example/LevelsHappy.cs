@@ -8,10 +8,78 @@ namespace Example
     {
         public static IEnumerable<GameLevel> Build()
         {
+            yield return Fun();
             yield return Happy();
             yield return Surprise();
             yield return Kind();
             yield return Love();
+        }
+
+        /// <summary>Level 3: a strand whose tip is a gun. Ships fly in from the top toward the space above
+        /// the gun; while a clip touches the strand the gun fires up at them. The twentieth ship shot down
+        /// breaks the strand off, and the gift on its first node falling onto the ground ends the level.</summary>
+        static GameLevel Fun()
+        {
+            var level = Levels.Level(3);
+            var happy = level.gameObject.AddComponent<HappyLogic>();
+            var bullet = Engine.MakePrefab(new GameObject("FunBullet"));
+            bullet.tag = "Bullet";
+            bullet.AddComponent<CircleCollider2D>().isTrigger = true;
+            bullet.AddComponent<Rigidbody2D>().gravityScale = 0f;
+            var gun = Levels.Node("FunGun", go =>
+            {
+                // Turned round, so the gun fires away from the skin.
+                go.transform.localRotation = Quaternion.Euler(0f, 0f, 180f);
+                var logic = go.AddComponent<FunGunLogic>();
+                logic.BulletSpawnPosition = Scene.Child(go.transform, "BulletSpawnPosition").transform;
+                logic.BulletSpawnPosition.localPosition = new Vector3(0f, -1f, 0f);
+                logic.FunBulletPrefab = bullet.GetComponent<Rigidbody2D>();
+                Fill.Refs(logic);
+            });
+            var fur = Levels.Strand(level, "FunStrand", 0f, last: gun);
+            fur.CannotBePulled = true;
+            fur.FurFirstNodePrefab = Levels.Node("FunGiftNode", go =>
+            {
+                var gift = Scene.Add<FunGift>(go.transform, "FunGift");
+                var box = gift.gameObject.AddComponent<BoxCollider2D>();
+                box.size = new Vector2(2f, 2f);
+                box.enabled = false;
+                gift.GiftCollider = box;
+                Fill.Refs(gift);
+                gift.ClickEffect.SetActive(false);
+            });
+            fur.OnFurActivatedCallBack.AddListener(happy.OnFunFurActivated);
+            fur.OnClipHeadEnterFurEventCallBack.AddListener(happy.OnClipEnterFunFur);
+            fur.OnClipHeadExitFurEventCallBack.AddListener(happy.OnClipLeaveFunFur);
+            happy.FunRootNode = fur;
+
+            var ship = Engine.MakePrefab(new GameObject("FunEnemyShip")).AddComponent<FunEnemyShip>();
+            ship.Rigidbody2D = ship.gameObject.AddComponent<Rigidbody2D>();
+            ship.Rigidbody2D.gravityScale = 0f;
+            ship.gameObject.AddComponent<CircleCollider2D>().radius = 1.2f;
+            ship.ShipExplodeEffect = Engine.MakePrefab(new GameObject("ShipExplodeEffect")).transform;
+            ship.ShipExplodeEffect.gameObject.AddComponent<SelfDestroy>().Delay = 1f;
+            Fill.Refs(ship);
+            happy.FunEnemyShipPrefab = ship;
+            happy.EnemyShipSpawnPoints = new List<Transform>();
+            for (int i = 0; i < 10; i++)
+            {
+                var point = Scene.Child(level.transform, "EnemyShipSpawnPoint" + i).transform;
+                point.localPosition = new Vector3(-27f + 6f * i, 40f, 0f);
+                point.up = new Vector3(0f, 26f, 0f) - point.localPosition;
+                happy.EnemyShipSpawnPoints.Add(point);
+            }
+
+            var ground = Scene.Child(level.transform, "FunGround");
+            ground.tag = "Ground";
+            ground.transform.localPosition = new Vector3(0f, -50f, 0f);
+            var groundBox = ground.AddComponent<BoxCollider2D>();
+            groundBox.size = new Vector2(56f, 2f);
+            groundBox.enabled = false;
+            happy.GroundCollider2D = groundBox;
+            Fill.Refs(happy);
+            happy.FunScoreTextMesh.transform.localPosition = new Vector3(0f, -12f, 0f);
+            return level;
         }
 
         /// <summary>Four strands, each ending in a face; a clip head's touch breaks a strand, and its face

@@ -4,14 +4,13 @@ using UnityEngine;
 
 namespace Example
 {
-    /// <summary>The levels run by PassionLogic: 2 (thinking), 3 (focus: the fish), 4 (motivated),
-    /// 5 (achievement) and 103 (passion: the painting brushes).</summary>
+    /// <summary>The levels run by PassionLogic: 2 (thinking), 4 (motivated), 5 (achievement) and
+    /// 103 (passion: the painting brushes).</summary>
     public static class LevelsPassion
     {
         public static IEnumerable<GameLevel> Build()
         {
             yield return Thinking();
-            yield return Focus();
             yield return Motivated();
             yield return Achievement();
             yield return Passion();
@@ -52,22 +51,6 @@ namespace Example
             strand.FurFirstNodePrefab = keyNode;
             strand.OnChildNodeSpawnedCallBack.AddListener(passion.OnKeyNodeSpawn);
             strand.OnBrokenFromRootCallBack.AddListener(passion.DetachKey);
-            return level;
-        }
-
-        /// <summary>A fishing line with the fish on its first node, under the skin: plucked, the fish
-        /// pops out and bounces, and the level ends a few bounces later.</summary>
-        static GameLevel Focus()
-        {
-            var level = Levels.Level(3);
-            var passion = Logic(level, p => p.FishPopEffect = Effect("FishPopEffect"));
-            var fish = Levels.Node("FishNode", go => go.AddComponent<FishNodeLogic>().FishPosition = Scene.Child(go.transform, "FishPosition").transform);
-            var line = Levels.Strand(level, "FishingLine", 0f, length: 8f);
-            line.FurFirstNodePrefab = fish;
-            line.OnChildNodeSpawnedCallBack.AddListener(passion.OnChildNodeSpawnedFishingLineScale);
-            line.OnClipHeadEnterFurEventCallBack.AddListener(passion.TouchFishString);
-            line.OnClipHeadExitFurEventCallBack.AddListener(passion.LeaveTouchFishString);
-            line.OnBrokenFromRootCallBack.AddListener(passion.FurBreakFromRootFishPoped);
             return level;
         }
 
@@ -165,14 +148,6 @@ namespace Example
                 fur.OnBrokenFromRootCallBack.AddListener(passion.FurBreakFromRootStartPainting);
             }
             return level;
-        }
-
-        /// <summary>An effect template that removes itself a second after it is placed.</summary>
-        static GameObject Effect(string name)
-        {
-            var effect = Engine.MakePrefab(new GameObject(name));
-            effect.AddComponent<SelfDestroy>().Delay = 1f;
-            return effect;
         }
     }
 }

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The levels run by HappyLogic, played through the example's scene: happy (101), surprise
-/// (102), kind (104) and love (105).</summary>
+/// <summary>The levels run by HappyLogic, played through the example's scene: fun (3), happy (101),
+/// surprise (102), kind (104) and love (105).</summary>
 public class LevelsHappyTests
 {
     static Play Start(int id)
@@ -20,6 +20,28 @@ public class LevelsHappyTests
         play.Wait(seconds);
         Input.SetFingers();
         Engine.Step();
+    }
+
+    [Fact]
+    public void FunGunFiresWhileTouchedAndTwentyShipsDownDropTheGiftOntoTheGround()
+    {
+        var play = Start(3);
+        var happy = play.Logic<HappyLogic>();
+        var strand = play.Strand("FunStrand");
+        Assert.NotEmpty(happy.EnemyShips);
+        Assert.Equal(0, happy.FunCurrentScore);
+
+        // A finger on the strand keeps the gun firing.
+        Input.SetFingers(Play.ScreenPoint(strand.ChildrenNodes[8].transform.position));
+        for (var t = 0f; t < 15f && !strand.BrokenFromRoot; t += 0.1f) play.Wait(0.1f);
+        Input.SetFingers();
+        Assert.True(strand.BrokenFromRoot);
+        Assert.Equal("1000", happy.FunScoreTextMesh.text);
+        Assert.False(play.Level.LevelFinished);
+
+        play.Wait(5f);
+        Assert.True(play.Level.LevelFinished);
+        Assert.True(strand.FirstNode.GetComponentInChildren<FunGift>().ClickEffect.activeSelf);
     }
 
     [Fact]

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>The levels run by PassionLogic (2, 3, 4, 5, 103), played from the level selection.</summary>
+/// <summary>The levels run by PassionLogic (2, 4, 5, 103), played from the level selection.</summary>
 public class LevelsPassionTests
 {
     static string TopText(Play play) => play.Manager.GameLevelTopDialogueText.text;
@@ -30,24 +30,6 @@ public class LevelsPassionTests
         Assert.True(play.Level.LevelFinished);
         play.Wait(1.1f);
         Assert.Equal("Got it!", TopText(play));
-    }
-
-    /// <summary>Level 3: the plucked fishing line pops the fish, which bounces; the level ends on
-    /// the fifth bounce, not at the break (PassionLogic.FurBreakFromRootFishPoped, FishJump).</summary>
-    [Fact]
-    public void FocusEndsSomeBouncesAfterTheFishPops()
-    {
-        var play = new Play(1000).ToMenu();
-        play.StartLevel(3);
-        var line = play.Strand("FishingLine");
-
-        play.Pluck(line);
-        Assert.True(line.BrokenFromRoot);
-        play.Wait(3f);
-        Assert.False(play.Level.LevelFinished);
-        Assert.Equal(1.5f, line.RigidBody2D.gravityScale);
-        play.Wait(2f);
-        Assert.True(play.Level.LevelFinished);
     }
 
     /// <summary>Level 4: a second after the start the strand rises into the skin above; pulled down
