@@ -4,19 +4,12 @@ using Xunit;
 /// <summary>The levels AngerLogic runs (301-305), played through the example's scene.</summary>
 public class LevelsAngerTests
 {
-    static Play Start(int id)
-    {
-        var play = new Play().ToMenu();
-        play.StartLevel(id);
-        return play;
-    }
-
     /// <summary>Touching the angry strand keeps it angry and stuck; left alone for 10 seconds it calms
     /// down and plucks out.</summary>
     [Fact]
     public void AngerCalmsTenSecondsAfterTheLastTouchThenPlucks()
     {
-        var play = Start(301);
+        var play = Play.AtLevel(301);
         var fur = play.Strand("AngryStrand");
 
         play.Wait(5f);
@@ -36,7 +29,7 @@ public class LevelsAngerTests
     [Fact]
     public void StressedStrandPumpedDownTheSkinEndsTheLevel()
     {
-        var play = Start(302);
+        var play = Play.AtLevel(302);
         var fur = play.Strand("StressedStrand");
         Assert.True(play.Manager.ClipControl.ToiletMode);
 
@@ -57,7 +50,7 @@ public class LevelsAngerTests
     [Fact]
     public void HurryShavedAlongTheRootsWithThePlugChargingEnds()
     {
-        var play = Start(303);
+        var play = Play.AtLevel(303);
         var charger = play.Logic<AngerLogic>().ShaverCharger;
         var y = play.Strand("HurryStrand0").transform.position.y;
         Assert.True(play.Manager.ClipControl.ShaverMode);
@@ -77,7 +70,7 @@ public class LevelsAngerTests
     [Fact]
     public void ObsessiveStrandPluckedEndsWithAFreshScreenshot()
     {
-        var play = Start(304);
+        var play = Play.AtLevel(304);
         play.Wait(1f);
         var shot = play.Level.SharingTexture;
         Assert.NotNull(shot);
@@ -94,7 +87,7 @@ public class LevelsAngerTests
     [Fact]
     public void ObsessiveLevelLeftAloneEndsAfterAMinute()
     {
-        var play = Start(304);
+        var play = Play.AtLevel(304);
 
         play.Wait(55f);
         Assert.False(play.Level.LevelFinished);
@@ -108,7 +101,7 @@ public class LevelsAngerTests
     [Fact]
     public void DeterminedAlarmTappedDropsTheStrandAndEnds()
     {
-        var play = Start(305);
+        var play = Play.AtLevel(305);
         var anger = play.Logic<AngerLogic>();
 
         play.Tap(anger.DetermineAlarm);
@@ -126,7 +119,7 @@ public class LevelsAngerTests
         SystemInfo.supportsAccelerometer = true;
         try
         {
-            var play = Start(305);
+            var play = Play.AtLevel(305);
             var anger = play.Logic<AngerLogic>();
             Assert.False(anger.DetermineAlarm.activeSelf);
             Assert.True(anger.HintIcon.activeSelf);

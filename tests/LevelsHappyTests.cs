@@ -6,13 +6,6 @@ using Xunit;
 /// surprise (102), kind (104) and love (105).</summary>
 public class LevelsHappyTests
 {
-    static Play Start(int id)
-    {
-        var play = new Play(1000).ToMenu();
-        play.StartLevel(id);
-        return play;
-    }
-
     /// <summary>One finger held on a strand's node for a while, then lifted.</summary>
     static void Hold(Play play, FurChildNode node, float seconds)
     {
@@ -25,7 +18,7 @@ public class LevelsHappyTests
     [Fact]
     public void FunGunFiresWhileTouchedAndTwentyShipsDownDropTheGiftOntoTheGround()
     {
-        var play = Start(3);
+        var play = Play.AtLevel(3, 1000);
         var happy = play.Logic<HappyLogic>();
         var strand = play.Strand("FunStrand");
         Assert.NotEmpty(happy.EnemyShips);
@@ -47,7 +40,7 @@ public class LevelsHappyTests
     [Fact]
     public void HappyPlaysItsMusicAndEachTouchBreaksAStrandAndDropsItsFace()
     {
-        var play = Start(101);
+        var play = Play.AtLevel(101, 1000);
         var happy = play.Logic<HappyLogic>();
         Assert.True(happy.HappyBGM.isPlaying);
 
@@ -73,7 +66,7 @@ public class LevelsHappyTests
     [Fact]
     public void SurpriseStrandBreakSetsOffThePartyAndUnlocksItsMenuTitle()
     {
-        var play = Start(102);
+        var play = Play.AtLevel(102, 1000);
         var happy = play.Logic<HappyLogic>();
 
         play.Pluck(play.Strand("SurpriseStrand"));
@@ -90,7 +83,7 @@ public class LevelsHappyTests
     [Fact]
     public void KindLiftPulledDownPicksUpTheChickAndSpringingBackSendsItHome()
     {
-        var play = Start(104);
+        var play = Play.AtLevel(104, 1000);
         var happy = play.Logic<HappyLogic>();
         var strand = play.Strand("KindStrand");
         var lift = strand.LastNode.GetComponent<KindLiftLogic>();
@@ -111,7 +104,7 @@ public class LevelsHappyTests
     [Fact]
     public void HoldingTheHeartsHandsFocusDownToTheFirstAndFinishesLove()
     {
-        var play = Start(105);
+        var play = Play.AtLevel(105, 1000);
         var happy = play.Logic<HappyLogic>();
         var strand = play.Strand("HeartStrand");
         HeartNodeLogic Heart(int i) => strand.ChildrenNodes[i].GetComponent<HeartNodeLogic>();
@@ -134,7 +127,7 @@ public class LevelsHappyTests
     [Fact]
     public void LoveSupportPanelDeclinedGoesOnThroughTheDialogueAndTheRatePanelToTheEnd()
     {
-        var play = Start(105);
+        var play = Play.AtLevel(105, 1000);
         play.Logic<HappyLogic>().ShowLoveIAPPanel();
         play.Wait(1.2f);
 

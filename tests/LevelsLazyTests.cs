@@ -5,17 +5,10 @@ using Xunit;
 /// <summary>The levels LazyLogic runs (201-205), played through the example's scene.</summary>
 public class LevelsLazyTests
 {
-    static Play Start(int id)
-    {
-        var play = new Play().ToMenu();
-        play.StartLevel(id);
-        return play;
-    }
-
     [Fact]
     public void ProcrastinationStrandPulledDownSaysItsLineAndTheLevelEndsWithItRooted()
     {
-        var play = Start(201);
+        var play = Play.AtLevel(201);
         var strand = play.Strand("ProcrastinationStrand");
 
         play.Pluck(strand, 5);
@@ -31,7 +24,7 @@ public class LevelsLazyTests
     [Fact]
     public void BoringStrandsComeBackUntilTheTenthBreakEndsTheLevel()
     {
-        var play = Start(202);
+        var play = Play.AtLevel(202);
         var contrast = Camera.main.GetComponent<CameraFilterPack_Color_Contrast>();
         Assert.Equal(1.5f, contrast.Contrast);
 
@@ -53,7 +46,7 @@ public class LevelsLazyTests
     [Fact]
     public void RealStrandCanBePulledOnlyOnceTheDecoysFade()
     {
-        var play = Start(203);
+        var play = Play.AtLevel(203);
         var real = play.Strand("RealStrand");
         var decoy = play.Logic<LazyLogic>().DistractionFurLogics[0];
 
@@ -70,7 +63,7 @@ public class LevelsLazyTests
     [Fact]
     public void TiredStrandDriftsWithTheBlinksAndItsBreakStartsTheSnoring()
     {
-        var play = Start(204);
+        var play = Play.AtLevel(204);
         var strand = play.Strand("TiredStrand");
         Assert.True(play.Manager.CameraBlinkEffect.enabled);
 
@@ -85,7 +78,7 @@ public class LevelsLazyTests
     [Fact]
     public void TappedAlarmWakesTheStrandRingsAndEndsTheLevel()
     {
-        var play = Start(205);
+        var play = Play.AtLevel(205);
         var lazy = play.Logic<LazyLogic>();
 
         play.Tap(lazy.Procrastination2Alarm.gameObject);

@@ -5,20 +5,13 @@ using Xunit;
 /// <summary>The levels NothingLogic runs (501-505, 1000), played through the example's scene.</summary>
 public class LevelsNothingTests
 {
-    static Play Start(int id)
-    {
-        var play = new Play().ToMenu();
-        play.StartLevel(id);
-        return play;
-    }
-
     // Long waits in coarse frames: only timers run there.
     static void Run(float seconds) => Engine.Run(seconds, 0.1f);
 
     [Fact]
     public void CuriousStrandBreakDropsTheEggAndEndsTheLevel()
     {
-        var play = Start(501);
+        var play = Play.AtLevel(501);
         var nothing = play.Logic<NothingLogic>();
         Assert.False(nothing.EggDropEffect.activeSelf);
 
@@ -33,7 +26,7 @@ public class LevelsNothingTests
     [Fact]
     public void ListenStrandsAnswerTheClipsTouchAndTheLevelEndsWhenAllBroke()
     {
-        var play = Start(502);
+        var play = Play.AtLevel(502);
 
         play.Pluck(play.Strand("ListenStrand0"));
         Assert.Contains(Object.FindObjectsOfType<SelfDestroy>(), e => e.gameObject.name == "ListenTouchEffect(Clone)");
@@ -47,7 +40,7 @@ public class LevelsNothingTests
     [Fact]
     public void WeirdStrandsFloatUpOnceBroken()
     {
-        var play = Start(503);
+        var play = Play.AtLevel(503);
         var strand = play.Strand("WeirdStrand-8");
 
         play.Pluck(strand);
@@ -64,7 +57,7 @@ public class LevelsNothingTests
     [Fact]
     public void PeacefulLevelEndsByItselfOnceTheCentralTreeHasFadedIn()
     {
-        var play = Start(504);
+        var play = Play.AtLevel(504);
         var nothing = play.Logic<NothingLogic>();
         Assert.True(nothing.PeacefulAudioSource.isPlaying);
 
@@ -80,7 +73,7 @@ public class LevelsNothingTests
     [Fact]
     public void EmotionStrandsComeOneByOneWithTheirLinesThenTheLevelFalls()
     {
-        var play = Start(505);
+        var play = Play.AtLevel(505);
         var nothing = play.Logic<NothingLogic>();
         for (int i = 0; i < 13; i++)
         {
@@ -106,7 +99,7 @@ public class LevelsNothingTests
     [Fact]
     public void GratefulLinesLeadToTheRatePanelThenTheCreditsThenTheMenu()
     {
-        var play = Start(1000);
+        var play = Play.AtLevel(1000);
         Run(22f);
         Assert.False(play.Manager.RateGamePanel.Panel.activeSelf);
         Run(2f);

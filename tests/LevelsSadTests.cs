@@ -5,17 +5,10 @@ using Xunit;
 /// <summary>The levels run by SadLogic (401-405), played through the example's scene.</summary>
 public class LevelsSadTests
 {
-    static Play Start(int id)
-    {
-        var play = new Play().ToMenu();
-        play.StartLevel(id);
-        return play;
-    }
-
     [Fact]
     public void HeartBrokenEndsFifteenSecondsAfterTheFourthStrandWithTheRainbow()
     {
-        var play = Start(401);
+        var play = Play.AtLevel(401);
         var sad = play.Logic<SadLogic>();
         var strands = Enumerable.Range(0, 4).Select(i => play.Strand("HeartStrand" + i)).ToList();
 
@@ -33,7 +26,7 @@ public class LevelsSadTests
     [Fact]
     public void DisgustingGlitchesUntilEveryStrandIsPlucked()
     {
-        var play = Start(402);
+        var play = Play.AtLevel(402);
         var glitch = play.Manager.CameraDisgustingEffect;
         Assert.True(glitch.enabled);
 
@@ -49,7 +42,7 @@ public class LevelsSadTests
     [Fact]
     public void LonelyEndsOnceThePcThePhoneAndTheMusicAreSwitchedOff()
     {
-        var play = Start(403);
+        var play = Play.AtLevel(403);
         var sad = play.Logic<SadLogic>();
         Vector2 At(string name) => play.Level.transform.Find(name).position;
 
@@ -81,7 +74,7 @@ public class LevelsSadTests
     [Fact]
     public void LostEndsWhenTheLastStrandComesDownAndIsPlucked()
     {
-        var play = Start(404);
+        var play = Play.AtLevel(404);
         Assert.Equal(GameConstant.GetLevelDialogue(404, 0), play.Manager.GameLevelTopDialogueText.text);
         var last = play.Logic<SadLogic>().LostFurLastOne;
         var top = last.transform.position.y;
@@ -101,7 +94,7 @@ public class LevelsSadTests
     [Fact]
     public void FearTurnsTheLightOnWhenTheStrandBreaks()
     {
-        var play = Start(405);
+        var play = Play.AtLevel(405);
         var sad = play.Logic<SadLogic>();
         var noise = Camera.main.GetComponent<CameraFilterPack_Noise_TV>();
         Assert.True(noise.enabled);

@@ -53,6 +53,14 @@ public class Play
         return this;
     }
 
+    /// <summary>Launches to the menu and starts the level there.</summary>
+    public static Play AtLevel(int id, int levelBeated = 0)
+    {
+        var play = new Play(levelBeated).ToMenu();
+        play.StartLevel(id);
+        return play;
+    }
+
     /// <summary>From the menu, starts a level as the level selection panel does, and lets it begin.</summary>
     public GameLevel StartLevel(int id, float settle = 3f)
     {
