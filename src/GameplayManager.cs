@@ -580,7 +580,7 @@ public class GameplayManager : MonoBehaviour {
         VoiceOver = VoiceOverType.PuTongHua;
         PlayerPrefs.SetInt("VoiceOver", (int) VoiceOver);
         PlayerPrefs.Save();
-        Instance.SetGameLanguage(12);
+        Instance.SetGameLanguage((int) AvailableLanguage.ChineseTw);
         HideVoiceoverPanel();
     }
 
@@ -629,17 +629,17 @@ public class GameplayManager : MonoBehaviour {
             }
         }
 
-        // Each launch sets the voiceover and language 3 here, whatever CurrentLanguageSetting
-        // holds.
+        // Each launch sets the PuTongHua voiceover and Simplified Chinese here, whatever
+        // CurrentLanguageSetting holds.
         VoiceOver = VoiceOverType.PuTongHua;
-        SetGameLanguage(3);
+        SetGameLanguage((int) AvailableLanguage.ChineseSimp);
         PlayerPrefs.Save();
         StartGame();
     }
 
     private void SetDefaultLanguage() {
         VoiceOver = VoiceOverType.PuTongHua;
-        SetGameLanguage(3);
+        SetGameLanguage((int) AvailableLanguage.ChineseSimp);
         PlayerPrefs.SetInt("VoiceOver", (int) VoiceOver);
     }
 

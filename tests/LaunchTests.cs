@@ -19,8 +19,8 @@ public class LaunchTests
         Assert.False(play.Manager.LaunchPanel.activeSelf);
         Assert.True(intro.BestWithAudioPanel.activeSelf);
         Assert.Equal(LocalizationData.Entity.GetLocalizedText("best_with_audio"), intro.BestWithAudioText.text);
-        Assert.Equal(AvailableLanguage.Japanese, LocalizationData.Entity.CurrentLanguage);
-        Assert.Equal(3, play.Saved("CurrentLanguageSetting"));
+        Assert.Equal(AvailableLanguage.ChineseSimp, LocalizationData.Entity.CurrentLanguage);
+        Assert.Equal(1, play.Saved("CurrentLanguageSetting"));
         Assert.Equal(GameplayManager.VoiceOverType.PuTongHua, play.Manager.VoiceOver);
 
         play.Wait(3f);

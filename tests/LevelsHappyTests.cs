@@ -74,10 +74,10 @@ public class LevelsHappyTests
         Assert.True(happy.SurpriseEffect.activeSelf);
         Assert.False(happy.SurpriseEffect3.activeSelf);
         Assert.True(play.Level.LevelFinished);
-        Assert.Equal("Surprise", play.Manager.LevelMenu.LevelMenuItems.First(i => i.LevelId == 102).LevelTitle.text);
+        Assert.Equal(Play.Text("level_cover_word_102"), play.Manager.LevelMenu.LevelMenuItems.First(i => i.LevelId == 102).LevelTitle.text);
         play.Wait(2.1f);
         Assert.True(happy.SurpriseEffect2.activeSelf && happy.SurpriseEffect3.activeSelf);
-        Assert.Equal("Surprise!", play.Manager.GameLevelTopDialogueText.text);
+        Assert.Equal(Play.Text("level_dialogue_102_0"), play.Manager.GameLevelTopDialogueText.text);
     }
 
     [Fact]
@@ -98,7 +98,7 @@ public class LevelsHappyTests
         play.Wait(5f);
         Assert.True(play.Level.LevelFinished);
         Assert.Equal(happy.ChickFinalDestination.position, chick.position);
-        Assert.Equal("Thank you!", chick.GetComponentInChildren<TextMesh>().text);
+        Assert.Equal(Play.Text("level_dialogue_104_0"), chick.GetComponentInChildren<TextMesh>().text);
     }
 
     [Fact]
@@ -133,7 +133,7 @@ public class LevelsHappyTests
 
         Assert.True(play.Click("NoLoveButton"));
         play.Wait(2f);
-        Assert.Equal("We made this game with care.", play.Manager.FullScreenDialogueText.text);
+        Assert.Equal(Play.Text("level_dialogue_105_5"), play.Manager.FullScreenDialogueText.text);
         play.Wait(12f);
         Assert.True(play.Manager.RateGamePanel.Panel.activeSelf);
         play.Wait(1f);

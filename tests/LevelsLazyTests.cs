@@ -14,7 +14,7 @@ public class LevelsLazyTests
         play.Pluck(strand, 5);
         play.Wait(1f);
 
-        Assert.Equal("I'll do it tomorrow.", strand.LastNode.GetComponent<ProcrastinationLogic>().DialogueTextMesh.text);
+        Assert.Equal(Play.Text("level_dialogue_201_0"), strand.LastNode.GetComponent<ProcrastinationLogic>().DialogueTextMesh.text);
         Assert.False(play.Level.LevelFinished);
         play.Wait(3f);
         Assert.True(play.Level.LevelFinished);
@@ -40,7 +40,7 @@ public class LevelsLazyTests
 
         Assert.True(play.Level.LevelFinished);
         Assert.Equal(10, play.Level.GetComponentsInChildren<FurRootNode>().Count(s => s.BrokenFromRoot));
-        Assert.Equal("Finally done.", play.Manager.GameLevelTopDialogueText.text);
+        Assert.Equal(Play.Text("level_dialogue_202_5"), play.Manager.GameLevelTopDialogueText.text);
     }
 
     [Fact]
@@ -57,7 +57,7 @@ public class LevelsLazyTests
         play.Pluck(real);
 
         Assert.True(play.Level.LevelFinished);
-        Assert.Equal("Done at last.", play.Manager.GameLevelTopDialogueText.text);
+        Assert.Equal(Play.Text("level_dialogue_203_3"), play.Manager.GameLevelTopDialogueText.text);
     }
 
     [Fact]

@@ -67,7 +67,7 @@ public class LevelsNothingTests
 
         Assert.True(play.Level.LevelFinished);
         Assert.Equal(1f, nothing.PeacefulCentralTreeSpriteRenderer.color.a);
-        Assert.Equal("Breathe in, breathe out.", play.Manager.GameLevelTopDialogueText.text);
+        Assert.Equal(Play.Text("level_dialogue_504_0"), play.Manager.GameLevelTopDialogueText.text);
     }
 
     [Fact]
@@ -87,7 +87,7 @@ public class LevelsNothingTests
         }
 
         Run(4f);
-        Assert.Equal("Falling...", play.Manager.FullScreenDialogueText.text);
+        Assert.Equal(Play.Text("level_dialogue_505_13"), play.Manager.FullScreenDialogueText.text);
         Run(19f);
         Assert.True(play.Level.transform.position.y > 900f);
         Assert.False(play.Level.LevelFinished);

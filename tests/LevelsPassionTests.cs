@@ -14,7 +14,7 @@ public class LevelsPassionTests
     {
         var play = new Play(1000).ToMenu();
         play.StartLevel(2, 3.1f);
-        Assert.Equal("Hmm...", TopText(play));
+        Assert.Equal(Play.Text("level_dialogue_2_0"), TopText(play));
         var strand = play.Strand("KeyStrand");
         var key = strand.FirstNode.GetComponent<ThoughtsKeyLogic>();
 
@@ -29,7 +29,7 @@ public class LevelsPassionTests
         play.Tap(key.KeyTransform.gameObject);
         Assert.True(play.Level.LevelFinished);
         play.Wait(1.1f);
-        Assert.Equal("Got it!", TopText(play));
+        Assert.Equal(Play.Text("level_dialogue_2_3"), TopText(play));
     }
 
     /// <summary>Level 4: a second after the start the strand rises into the skin above; pulled down
@@ -63,10 +63,10 @@ public class LevelsPassionTests
 
         play.Wait(4.2f);
         Assert.True(first.Deactivated);
-        Assert.Equal("Missed it...", TopText(play));
+        Assert.Equal(Play.Text("level_dialogue_4_2"), TopText(play));
         play.Wait(2f);
         var next = play.Level.GetComponentsInChildren<FurRootNode>().Single(r => r.gameObject.name == "MotivatedStrandPrefab(Clone)");
-        Assert.Equal("Try again!", TopText(play));
+        Assert.Equal(Play.Text("level_dialogue_4_3"), TopText(play));
         play.Wait(1f);
         var y = next.transform.localPosition.y;
         play.Wait(0.5f);
@@ -84,7 +84,7 @@ public class LevelsPassionTests
         var play = new Play(1000).ToMenu();
         play.StartLevel(5);
         var logic = play.Logic<PassionLogic>();
-        Assert.Equal("Achievement unlocked", logic.AchievementTextMesh.text);
+        Assert.Equal(Play.Text("achievement_unlocked"), logic.AchievementTextMesh.text);
         Assert.True(logic.AchievementRootNode.FirstNode.Collider2D.enabled);
         Assert.False(logic.AchievementBackUpAnimation.activeSelf);
 
@@ -106,7 +106,7 @@ public class LevelsPassionTests
         play.StartLevel(103, 3.1f);
         var logic = play.Logic<PassionLogic>();
         Assert.True(logic.PassionBgm.isPlaying);
-        Assert.Equal("Let's paint!", TopText(play));
+        Assert.Equal(Play.Text("level_dialogue_103_0"), TopText(play));
 
         foreach (var k in new[] { 1, 2 }) play.Pluck(play.Strand("PaintStrand" + k));
         play.Wait(4f);
@@ -119,6 +119,6 @@ public class LevelsPassionTests
         Assert.Equal(logic.PassionPaintPath3.Last().position, last.LastNode.transform.position);
         play.Wait(1.6f);
         Assert.Equal(1f, logic.SunSprite1.color.a, 2);
-        Assert.Equal("What a picture!", TopText(play));
+        Assert.Equal(Play.Text("level_dialogue_103_1"), TopText(play));
     }
 }

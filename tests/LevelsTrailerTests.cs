@@ -35,7 +35,7 @@ public class LevelsTrailerTests
         Assert.Equal(Color.white, logic.BgSpriteRenderer.color);
         play.Wait(3f);
         Assert.True(play.Level.LevelFinished);
-        Assert.Equal("Pluck a hair, feel an emotion.", logic.GameDescriptionText.text);
+        Assert.Equal(Play.Text("game_desc"), logic.GameDescriptionText.text);
         Assert.Equal(1f, logic.GameDescriptionText.color.a, 2);
     }
 

@@ -63,6 +63,10 @@ public class MenuTests
         Assert.Equal(LocalizationData.Entity.GetLocalizedText("tip_0"), play.Manager.LevelHintText.text);
         Assert.True(play.Manager.VoiceoverPanel.activeSelf);
 
+        play.Click("PuTongHua");
+        Assert.Equal(AvailableLanguage.ChineseTw, LocalizationData.Entity.CurrentLanguage);
+        Assert.Equal(GameplayManager.VoiceOverType.PuTongHua, play.Manager.VoiceOver);
+        play.Manager.ShowVoiceoverPanel(null);
         play.Click("Cantonese");
         Assert.Equal(GameplayManager.VoiceOverType.Cantonese, play.Manager.VoiceOver);
         Assert.Equal(2, play.Saved("CurrentLanguageSetting"));

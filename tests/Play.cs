@@ -71,6 +71,9 @@ public class Play
 
     public T Logic<T>() where T : Component => Level.GetComponent<T>();
 
+    /// <summary>The text of a key in the current language.</summary>
+    public static string Text(string key) => AutoLocalization.LocalizationData.Entity.GetLocalizedText(key);
+
     public FurRootNode Strand(string name) => Level.GetComponentsInChildren<FurRootNode>(true).First(s => s.gameObject.name == name);
 
     public static Vector2 ScreenPoint(Vector3 world)
