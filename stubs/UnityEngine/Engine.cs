@@ -19,17 +19,8 @@ namespace UnityEngine
         /// <summary>Raised once a frame after Update and the coroutines, before LateUpdate (the tweens run here).</summary>
         public static event Action FrameUpdate;
 
-        /// <summary>When true (the default), an error in a script stops the host; when false it is only logged.</summary>
-        public static bool ThrowScriptErrors = true;
-
-        public static List<Exception> Errors { get; } = new List<Exception>();
-
-        internal static void Report(Exception e)
-        {
-            Errors.Add(e);
-            if (ThrowScriptErrors) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
-            Debug.LogError(e);
-        }
+        /// <summary>An error in a script stops the host, so that no fault passes unseen.</summary>
+        internal static void Report(Exception e) => System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
 
         /// <summary>Forgets every object, event and setting of the previous run.</summary>
         public static void Reset()
@@ -43,7 +34,6 @@ namespace UnityEngine
             _pendingDestroy.Clear();
             _pendingAwake.Clear();
             FrameUpdate = null;
-            Errors.Clear();
             _fixedAccumulator = 0f;
             Time.Reset();
             Input.Reset();

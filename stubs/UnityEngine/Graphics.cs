@@ -208,7 +208,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool playOnAwake;
         public float startedAt = -1f;
 
         /// <summary>Host: told of every clip started, with its source.</summary>

@@ -18,25 +18,16 @@ namespace UnityEngine
         FreezeAll = 7
     }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum ForceMode2D { Force, Impulse }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
         public float gravityScale = 1f;
         public float mass = 1f;
         public bool isKinematic;
         public bool simulated = true;
         public RigidbodyConstraints2D constraints;
         [SerializeField] Vector2 _force;
-
-        public RigidbodyType2D bodyType
-        {
-            get => isKinematic ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-            set => isKinematic = value != RigidbodyType2D.Dynamic;
-        }
 
         public Vector2 position
         {
@@ -46,11 +37,7 @@ namespace UnityEngine
 
         public void MovePosition(Vector2 p) => position = p;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (mode == ForceMode2D.Impulse) velocity += force / mass;
-            else _force += force;
-        }
+        public void AddForce(Vector2 force) => _force += force;
 
         internal void Integrate(float dt)
         {
@@ -106,11 +93,8 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public Vector2 relativeVelocity;
     }
 
     public class Joint2D : Behaviour
@@ -135,8 +119,6 @@ namespace UnityEngine
 
         static List<Collider2D> Colliders() => Engine.SceneObjects().Where(g => g.activeInHierarchy)
             .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
-
-        public static Collider2D OverlapPoint(Vector2 point) => OverlapPointAll(point).FirstOrDefault();
 
         public static Collider2D[] OverlapPointAll(Vector2 point) => Colliders().Where(c => c.Contains(point)).ToArray();
 
@@ -181,11 +163,7 @@ namespace UnityEngine
         static void Deliver(Collider2D self, Collider2D other, bool trigger, string suffix)
         {
             if (self.destroyed || self.gameObject.destroyed || !self.gameObject.activeInHierarchy) return;
-            object arg = trigger ? (object)other : new Collision2D
-            {
-                collider = other, otherCollider = self,
-                relativeVelocity = (other.attachedRigidbody?.velocity ?? Vector2.zero) - (self.attachedRigidbody?.velocity ?? Vector2.zero)
-            };
+            object arg = trigger ? (object)other : new Collision2D { collider = other };
             var message = (trigger ? "OnTrigger" : "OnCollision") + suffix;
             foreach (var mb in self.gameObject.GetComponents<MonoBehaviour>())
                 if (mb.isActiveAndEnabled && Messages.Find(mb.GetType(), message) != null) Messages.Send(mb, message, arg);

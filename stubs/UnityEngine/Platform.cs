@@ -21,7 +21,7 @@ namespace UnityEngine
         public int tapCount;
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -70,7 +70,6 @@ namespace UnityEngine
 
         public static int touchCount => _touches.Count;
         public static Touch GetTouch(int index) => _touches[index];
-        public static Touch[] touches => _touches.ToArray();
         public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
     }
 
@@ -91,8 +90,6 @@ namespace UnityEngine
     {
         internal static Camera _main;
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public Color backgroundColor = Color.black;
 
         /// <summary>The camera tagged MainCamera.</summary>
         public static Camera main
