@@ -15,8 +15,6 @@ namespace Example
     /// </summary>
     public static class Program
     {
-        const float Frame = 1f / 60f;
-
         public static void Main(string[] args)
         {
             var prefs = Option(args, "--prefs") ?? "prefs";

@@ -172,15 +172,8 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOFade(this Image target, float endValue, float duration)
-        {
-            return new Tweener(target, duration, () => {
-                float from = target.color.a;
-                return t => target.color = WithAlpha(target.color, Lerp.F(from, endValue, t));
-            });
-        }
-
-        public static Tweener DOFade(this Text target, float endValue, float duration)
+        // Image and Text: both are UI graphics with a colour.
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
             return new Tweener(target, duration, () => {
                 float from = target.color.a;
