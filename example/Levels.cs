@@ -15,6 +15,9 @@ namespace Example
     {
         static GameObject _breakEffect;
 
+        /// <summary>The levels with a tip of their own (tip_id in the data file).</summary>
+        static readonly int[] OwnHintLevels = { 2, 5, 105, 203, 204, 301, 302, 303, 304, 403, 404 };
+
         public static List<GameLevel> Prefabs()
         {
             _plainNode = null;
@@ -38,6 +41,8 @@ namespace Example
             var level = Engine.MakePrefab(new GameObject("Level" + id)).AddComponent<GameLevel>();
             level.LevelId = id;
             level.LevelFinishDelayTime = 1f;
+            level.UseHint = Array.IndexOf(OwnHintLevels, id) >= 0;
+            level.HintCountDownTime = 10f;
             level.PreloadAudioClips = new List<AudioClip>();
             level.FurBreakFromRootEffect = _breakEffect;
             level.LevelDialogueTextMesh = Scene.Add<TextMesh>(level.transform, "LevelDialogueTextMesh");
@@ -152,7 +157,6 @@ namespace Example
             var level = Level(1);
             level.UseHint = true;
             level.UseDefaultHint = true;
-            level.HintCountDownTime = 10f;
             var passion = level.gameObject.AddComponent<PassionLogic>();
             foreach (var x in new[] { -8f, 8f })
             {

@@ -88,12 +88,18 @@ namespace Example
             return level;
         }
 
-        /// <summary>205: a sleeping strand and an alarm; tapping the alarm ends the level.</summary>
+        /// <summary>205: a sleeping strand and an alarm; tapping the alarm wakes the strand, whose clip
+        /// ends by saying its line in the bubble, and ends the level.</summary>
         static GameLevel Procrastination2()
         {
             var level = Levels.Level(205);
             var lazy = Lazy(level);
-            lazy.Procrastination2FurAnimator = Levels.Strand(level, "SleepyStrand", 0f).gameObject.AddComponent<Animator>();
+            var sleepy = Levels.Strand(level, "SleepyStrand", 0f).gameObject;
+            // Animation events reach the scripts on the animator's own object.
+            Fill.Refs(sleepy.AddComponent<ProcrastinationLogic>()).DialogueTextMesh.gameObject.AddComponent<MeshRenderer>();
+            lazy.Procrastination2FurAnimator = sleepy.AddComponent<Animator>();
+            lazy.Procrastination2FurAnimator.clip.length = 3f;
+            lazy.Procrastination2FurAnimator.clip.events = new[] { new AnimationEvent { time = 3f, functionName = "PlayDialogue2" } };
             lazy.Procrastination2FurAnimator.enabled = false;
             lazy.Procrastination2Alarm = Scene.Child(level.transform, "Procrastination2Alarm").transform;
             lazy.Procrastination2Alarm.localPosition = new Vector3(14f, 20f, 0f);

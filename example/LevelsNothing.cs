@@ -68,6 +68,8 @@ namespace Example
         static GameLevel Peaceful()
         {
             var level = Levels.Level(504);
+            // The sharing screenshot is taken 8 s after the finish, once the trees are in.
+            level.LevelFinishDelayTime = 7f;
             var nothing = Fill.Refs(Nothing(level));
             Sound(nothing.PeacefulAudioSource);
             nothing.PeacefulAudioSource.loop = true;

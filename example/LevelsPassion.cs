@@ -54,9 +54,9 @@ namespace Example
             return level;
         }
 
-        /// <summary>Strands hang from a skin above (its trigger from local y 20 up) and rise into it;
-        /// one plucked down out of it ends the level, one that escapes to y 82 gives way to the next,
-        /// cloned from the template strand at a spawn point.</summary>
+        /// <summary>Fishing lines hang from a skin above (its trigger from local y 20 up) and rise into it;
+        /// one plucked down out of it pops its fish, which bounces until the level ends; one that escapes
+        /// to y 82 gives way to the next, cloned from the template strand at a spawn point.</summary>
         static GameLevel Motivated()
         {
             var level = Levels.Level(4);
@@ -75,15 +75,24 @@ namespace Example
                 point.localPosition = new Vector3(x, 22f, 0f);
                 points.Add(point);
             }
-            var passion = Logic(level, p => p.MotivatedFurSpawnPoints = points);
+            var passion = Logic(level, p =>
+            {
+                p.MotivatedFurSpawnPoints = points;
+                p.FishPopEffect = Engine.MakePrefab(new GameObject("FishPopEffect"));
+                p.FishPopEffect.AddComponent<SelfDestroy>().Delay = 1f;
+            });
+            var fishNode = Levels.Node("FishNode", go => go.AddComponent<FishNodeLogic>().FishPosition = Scene.Child(go.transform, "FishPosition").transform);
             FurRootNode MotivatedStrand(string name, float y)
             {
                 var fur = Levels.Strand(level, name, 0f, y, length: 4f);
                 fur.GrowDirection = Vector2.down;
+                fur.FurFirstNodePrefab = fishNode;
                 fur.OnFurFixedUpdatedCallBack.AddListener(passion.MotivatedFurFixedUpdate);
+                fur.OnClipHeadEnterFurEventCallBack.AddListener(passion.TouchFishString);
+                fur.OnClipHeadExitFurEventCallBack.AddListener(passion.LeaveTouchFishString);
+                fur.OnChildNodeSpawnedCallBack.AddListener(passion.OnChildNodeSpawnedFishingLineScale);
                 fur.OnBrokenFromRootCallBack.AddListener(passion.FurBreakFromRootSlowDownFur);
-                fur.OnBrokenFromRootCallBack.AddListener(r => GameplayManager.Instance.CaptureSharingSreenShoot(0.5f));
-                fur.OnBrokenFromRootCallBack.AddListener(r => GameplayManager.Instance.CurrentGameLevel.FinishLevel());
+                fur.OnBrokenFromRootCallBack.AddListener(passion.FurBreakFromRootFishPoped);
                 return fur;
             }
             MotivatedStrand("MotivatedStrand", 22f);

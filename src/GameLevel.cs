@@ -487,8 +487,9 @@ public class GameLevel : MonoBehaviour
                                                                    (Time.time - _levelStartTime).ToString("0.00"));
 
         // Both progress keys only ever increase, so replaying an earlier level does not lower
-        // them.
-        if (PlayerPrefs.GetInt(GameConstant.PlayerPref.NewestLevelPlayed, 0) < LevelId)
+        // them. NewestLevelPlayed keeps only story levels, as the menu resumes after it.
+        if (PlayerPrefs.GetInt(GameConstant.PlayerPref.NewestLevelPlayed, 0) < LevelId &&
+            GameConstant.LevelIdMap.Contains(LevelId))
         {
             PlayerPrefs.SetInt(GameConstant.PlayerPref.NewestLevelPlayed, LevelId);
         }
@@ -522,8 +523,7 @@ public class GameLevel : MonoBehaviour
         else if (LevelId == 0)
         {
             // Resumes after the newest played level. For example, a NewestLevelPlayed of 105 gives
-            // index 10, so the next level is LevelIdMap[11] = 201. An id that is not in the map
-            // gives IndexOf -1, which resumes at index 0.
+            // index 10, so the next level is LevelIdMap[11] = 201.
             StartCoroutine(GameplayManager.Instance.GoToSpecificLevel(0, 
                                                                       GameConstant.LevelIdMap[GameConstant.LevelIdMap.IndexOf(PlayerPrefs.GetInt(GameConstant.PlayerPref.NewestLevelPlayed, 0)) + 1],
                                                                       LevelFinishDelayTime, true));

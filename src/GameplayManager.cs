@@ -602,6 +602,7 @@ public class GameplayManager : MonoBehaviour {
         }
         InitRateBox();
 
+        CannotVibrate = PlayerPrefs.GetInt(GameConstant.PlayerPref.CannotVibrate, -1) == 1;
         // -1 means the key was never written, so this detection runs only until a value is stored.
         // When system haptics are enabled nothing is written, so the check repeats on later
         // launches.
@@ -629,10 +630,15 @@ public class GameplayManager : MonoBehaviour {
             }
         }
 
-        // Each launch sets the PuTongHua voiceover and Simplified Chinese here, whatever
-        // CurrentLanguageSetting holds.
-        VoiceOver = VoiceOverType.PuTongHua;
-        SetGameLanguage((int) AvailableLanguage.ChineseSimp);
+        // A saved language and voiceover are restored; a first launch gets the default ones.
+        int savedLanguage = PlayerPrefs.GetInt(GameConstant.PlayerPref.CurrentLanguageSetting, -1);
+        if (savedLanguage == -1) {
+            SetDefaultLanguage();
+        }
+        else {
+            VoiceOver = (VoiceOverType) PlayerPrefs.GetInt(GameConstant.PlayerPref.VoiceOver, (int) VoiceOverType.PuTongHua);
+            SetGameLanguage(savedLanguage);
+        }
         PlayerPrefs.Save();
         StartGame();
     }

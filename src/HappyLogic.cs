@@ -287,7 +287,6 @@ public class HappyLogic : MonoBehaviour
             n.Rigidbody2D.AddForce(new Vector2((Random.value > 0.5f ? 1 : -1) * Random.Range(500, 1000), 4000));
         });
         LoveBackground.DOColor(GameConstant.ThemeBgColor.Grateful, 3f).SetEase(Ease.OutSine);
-        // In spite of its name, this coroutine only waits 2 seconds and then finishes the level.
         StartCoroutine(ShowLoveIAPMessagePart1());
     }
 
@@ -295,7 +294,8 @@ public class HappyLogic : MonoBehaviour
     {
         // Wait for a beat...
         yield return new WaitForSeconds(2f);
-        FinishLoveLevel();
+        yield return ShowLoveDialogues(0, 5);
+        ShowLoveIAPPanel();
     }
 
     public void ShowLoveIAPPanel()
@@ -325,8 +325,14 @@ public class HappyLogic : MonoBehaviour
 
     IEnumerator ShowLoveIAPMessagePart2()
     {
+        yield return ShowLoveDialogues(5, 8);
+        ShowLoveRateGamePanel();
+    }
+
+    IEnumerator ShowLoveDialogues(int from, int to)
+    {
         // 展示通关爱心对话
-        for (int i = 5; i < 8; i++)
+        for (int i = from; i < to; i++)
         {
             GameplayManager.Instance.ShowFullScreenDialogue(
                 AutoLocalization.LocalizationData.Entity.GetLocalizedText("level_dialogue_" +
@@ -335,10 +341,9 @@ public class HappyLogic : MonoBehaviour
             yield return new WaitForSeconds(4f);
         }
 
-        // An empty string clears the dialogue before the rate panel opens.
+        // An empty string clears the dialogue before the next panel opens.
         GameplayManager.Instance.ShowFullScreenDialogue(string.Empty);
         yield return new WaitForSeconds(0.5f);
-        ShowLoveRateGamePanel();
     }
 
     public void ShowLoveRateGamePanel()

@@ -31,6 +31,23 @@ public class LaunchTests
     }
 
     [Fact]
+    public void ARelaunchRestoresTheSavedLanguageVoiceOverAndVibrationSetting()
+    {
+        var play = new Play(levelBeated: 1).ToMenu();
+        play.Tap(play.Logic<IntroLogic>().LanguageSettingRootNode.LastNode.gameObject);
+        play.Wait(1.1f);
+        play.Click("Language2");
+        play.Click("Cantonese");
+        play.Click("VibrationButtonImage");
+
+        play.Relaunch().ToMenu();
+        Assert.Equal(0, play.Level.LevelId);
+        Assert.Equal(AvailableLanguage.ChineseTrad, LocalizationData.Entity.CurrentLanguage);
+        Assert.Equal(GameplayManager.VoiceOverType.Cantonese, play.Manager.VoiceOver);
+        Assert.True(play.Manager.CannotVibrate);
+    }
+
+    [Fact]
     public void FirstRunPlaysTheNarratedIntroThatEndsWithATapOnTheRainbow()
     {
         var play = new Play(returning: false);

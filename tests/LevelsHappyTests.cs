@@ -102,7 +102,7 @@ public class LevelsHappyTests
     }
 
     [Fact]
-    public void HoldingTheHeartsHandsFocusDownToTheFirstAndFinishesLove()
+    public void HoldingTheHeartsEndsLoveThroughItsLinesTheSupportPanelAndTheRatePanel()
     {
         var play = Play.AtLevel(105, 1000);
         var happy = play.Logic<HappyLogic>();
@@ -119,17 +119,13 @@ public class LevelsHappyTests
 
         Hold(play, strand.ChildrenNodes[3], 3.6f);
         Assert.True(happy.LoveParticle.gameObject.activeSelf);
+        play.Wait(2.6f);
+        Assert.Equal(Play.Text("level_dialogue_105_0"), play.Manager.FullScreenDialogueText.text);
+        play.Wait(16f);
+        Assert.Equal(Play.Text("level_dialogue_105_4"), play.Manager.FullScreenDialogueText.text);
+        play.Wait(6f);
+        Assert.True(play.Manager.IAPPanel_China_Android.Panel.activeSelf);
         Assert.False(play.Level.LevelFinished);
-        play.Wait(3.1f);
-        Assert.True(play.Level.LevelFinished);
-    }
-
-    [Fact]
-    public void LoveSupportPanelDeclinedGoesOnThroughTheDialogueAndTheRatePanelToTheEnd()
-    {
-        var play = Play.AtLevel(105, 1000);
-        play.Logic<HappyLogic>().ShowLoveIAPPanel();
-        play.Wait(1.2f);
 
         Assert.True(play.Click("NoLoveButton"));
         play.Wait(2f);

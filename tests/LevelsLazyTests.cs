@@ -76,9 +76,12 @@ public class LevelsLazyTests
     }
 
     [Fact]
-    public void TappedAlarmWakesTheStrandRingsAndEndsTheLevel()
+    public void TappedAlarmWakesTheStrandToItsLineAndTheStoryGoesOnAfterTheSharingWindow()
     {
-        var play = Play.AtLevel(205);
+        var play = new Play(levelBeated: 204).ToMenu();
+        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
+        play.Wait(11f);
+        Assert.Equal(205, play.Level.LevelId);
         var lazy = play.Logic<LazyLogic>();
 
         play.Tap(lazy.Procrastination2Alarm.gameObject);
@@ -89,7 +92,13 @@ public class LevelsLazyTests
         play.Wait(0.4f);
 
         Assert.True(play.Level.LevelFinished);
+        Assert.Equal(Play.Text("level_dialogue_205_0"), play.Strand("SleepyStrand").GetComponent<ProcrastinationLogic>().DialogueTextMesh.text);
         play.Wait(0.6f);
         Assert.False(lazy.Procrastination2AlarmAudioSource.isPlaying);
+
+        for (var i = 0; i < 30 && !play.Manager.ScreenshootButton.interactable; i++) play.Wait(0.5f);
+        Assert.True(play.Click("CloseSharingWindow"));
+        play.Wait(14f);
+        Assert.Equal(301, play.Level.LevelId);
     }
 }

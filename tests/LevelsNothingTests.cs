@@ -55,19 +55,27 @@ public class LevelsNothingTests
     }
 
     [Fact]
-    public void PeacefulLevelEndsByItselfOnceTheCentralTreeHasFadedIn()
+    public void PeacefulLevelEndsByItselfAndItsSharingWindowLeadsToTheNextLevel()
     {
-        var play = Play.AtLevel(504);
+        var play = new Play(levelBeated: 503).ToMenu();
+        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
+        play.Wait(11f);
         var nothing = play.Logic<NothingLogic>();
         Assert.True(nothing.PeacefulAudioSource.isPlaying);
 
-        Run(48f);
+        Run(44f);
         Assert.False(play.Level.LevelFinished);
-        Run(2f);
+        Run(6f);
 
         Assert.True(play.Level.LevelFinished);
         Assert.Equal(1f, nothing.PeacefulCentralTreeSpriteRenderer.color.a);
         Assert.Equal(Play.Text("level_dialogue_504_0"), play.Manager.GameLevelTopDialogueText.text);
+
+        for (var i = 0; i < 30 && !play.Manager.ScreenshootButton.interactable; i++) Run(0.5f);
+        Assert.NotNull(play.Level.SharingTexture);
+        Assert.True(play.Click("CloseSharingWindow"));
+        Run(14f);
+        Assert.Equal(505, play.Level.LevelId);
     }
 
     [Fact]

@@ -32,10 +32,11 @@ public class LevelsPassionTests
         Assert.Equal(Play.Text("level_dialogue_2_3"), TopText(play));
     }
 
-    /// <summary>Level 4: a second after the start the strand rises into the skin above; pulled down
-    /// out of it, it ends the level (PassionLogic.StartMotivated, MotivatedFurFixedUpdate).</summary>
+    /// <summary>Level 4: a second after the start the fishing line rises into the skin above; pulled
+    /// down out of it, it pops its fish, which bounces until the level ends (PassionLogic.StartMotivated,
+    /// MotivatedFurFixedUpdate, FurBreakFromRootFishPoped).</summary>
     [Fact]
-    public void MotivatedStrandRisesUntilPluckedDownOutOfTheSkin()
+    public void MotivatedLineRisesUntilPluckedDownThenItsFishBouncesToTheEnd()
     {
         var play = new Play(1000).ToMenu();
         play.StartLevel(4, 2.5f);
@@ -47,8 +48,15 @@ public class LevelsPassionTests
         Assert.True(strand.transform.localPosition.y > y + 5f);
 
         play.Pluck(strand, 5, 20f, 1f);
-
         Assert.True(strand.BrokenFromRoot);
+        Assert.False(play.Level.LevelFinished);
+
+        play.Wait(1f);
+        Assert.Equal(Play.Text("level_dialogue_4_1"), TopText(play));
+        Assert.NotNull(play.Level.SharingTexture);
+        play.Wait(2f);
+        Assert.False(play.Level.LevelFinished);
+        play.Wait(2f);
         Assert.True(play.Level.LevelFinished);
     }
 
@@ -73,6 +81,7 @@ public class LevelsPassionTests
 
         Assert.Equal(13f * 0.5f, next.transform.localPosition.y - y, 1);
         play.Pluck(next, 5, 20f, 1f);
+        play.Wait(5f);
         Assert.True(play.Level.LevelFinished);
     }
 

@@ -156,6 +156,16 @@ public class MenuTests
     }
 
     [Fact]
+    public void ALevelWithATipOfItsOwnShowsItAfterItsCountdown()
+    {
+        var play = Play.AtLevel(204);
+        play.Wait(8f);
+        Assert.Equal("", play.Manager.LevelHintText.text);
+        play.Wait(3f);
+        Assert.Equal(LocalizationData.Entity.GetLocalizedText("tip_204"), play.Manager.LevelHintText.text);
+    }
+
+    [Fact]
     public void SettingsToggleVibrationAndTrailerModeAndTheBackKeyKeepsTheGame()
     {
         var play = new Play().ToMenu();

@@ -14,7 +14,7 @@ using UnityEngine.UI;
 /// </summary>
 public class Play
 {
-    public readonly GameplayManager Manager;
+    public GameplayManager Manager;
     public readonly string PrefsFolder;
 
     /// <summary>Launches the game. levelBeated sets the saved progress (LevelBeated and NewestLevelPlayed);
@@ -30,6 +30,13 @@ public class Play
         UnityEngine.Random.InitState(7);
         Debug.Output = TextWriter.Null;
         Manager = Scene.Load(DataPath, PrefsFolder);
+    }
+
+    /// <summary>Quits and launches the game again on the same saved prefs.</summary>
+    public Play Relaunch()
+    {
+        Manager = Scene.Load(DataPath, PrefsFolder);
+        return this;
     }
 
     static string DataPath

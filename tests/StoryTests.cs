@@ -109,5 +109,24 @@ public class StoryTests
         Assert.Equal(202, play.Level.LevelId);
     }
 
+    [Fact]
+    public void ATrailerLevelLeavesTheStoryToResumeAfterTheNewestStoryLevel()
+    {
+        var play = new Play(levelBeated: 105).ToMenu();
+        play.StartLevel(106);
+        for (var i = 0; i < 40 && !play.Manager.ScreenshootButton.interactable; i++) play.Wait(0.5f);
+        Assert.True(play.Click("ScreenshootButton"));
+        Assert.DoesNotContain("level_cover_word_106", NPBinding.Sharing.LastShared.Text);
+        NPBinding.Sharing.Close(eShareResult.COMPLETED);
+        Assert.True(play.Click("CloseSharingWindow"));
+        play.Wait(6f);
+        Assert.Equal(0, play.Level.LevelId);
+        Assert.Equal(105, play.Saved("NewestLevelPlayed"));
+
+        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
+        play.Wait(11f);
+        Assert.Equal(201, play.Level.LevelId);
+    }
+
     static AutoLocalization.LocalizationData LocalizationData() => AutoLocalization.LocalizationData.Entity;
 }
