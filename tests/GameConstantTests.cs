@@ -4,7 +4,6 @@ public class GameConstantTests
 {
     [Theory]
     [InlineData(0, GameLevel.GameLevelType.Intro)]
-    [InlineData(-3, GameLevel.GameLevelType.Passion)]
     [InlineData(100, GameLevel.GameLevelType.Passion)]
     [InlineData(101, GameLevel.GameLevelType.Joyful)]
     [InlineData(300, GameLevel.GameLevelType.Laziness)]

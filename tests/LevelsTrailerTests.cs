@@ -6,10 +6,16 @@ using Xunit;
 /// one a colour, then the title; no touches needed.</summary>
 public class LevelsTrailerTests
 {
-    /// <summary>Steps until the strand breaks and returns its root's speed along its growth then.</summary>
+    /// <summary>Steps until the strand breaks and returns its root's speed along its growth then; fails
+    /// when it has not broken after 10 seconds of frames.</summary>
     static float LaunchSpeed(FurRootNode strand)
     {
-        while (!strand.BrokenFromRoot) Engine.Step();
+        var frames = 0;
+        while (!strand.BrokenFromRoot)
+        {
+            Assert.True(frames++ < 600, "the strand did not break within 10 seconds");
+            Engine.Step();
+        }
         return Vector2.Dot(strand.RigidBody2D.velocity, strand.GrowDirection);
     }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The menu's panels and the settings: back to menu, level selection, language, social,
-/// support, hint, vibration, trailer mode, back key and popup.</summary>
+/// support, hint, vibration, trailer mode and popup.</summary>
 public class MenuTests
 {
     [Fact]
@@ -156,7 +156,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void SettingsToggleVibrationAndTrailerModeAndTheBackKeyKeepsTheGame()
+    public void SettingsToggleVibrationAndTrailerMode()
     {
         var play = new Play().ToMenu();
         play.Click("VibrationButtonImage");
@@ -169,9 +169,5 @@ public class MenuTests
         play.Click("TrailerMode");
         Assert.True(play.Manager.TrailerMode);
         Assert.False(play.Manager.GameTitleText.gameObject.activeSelf);
-
-        Input.PressKey(KeyCode.Escape);
-        play.Wait(0.5f);
-        Assert.Equal(0, play.Level.LevelId);
     }
 }

@@ -34,13 +34,8 @@ namespace VoxelBusters.NativePlugins
 
     public class NativeUI
     {
-        // Where an iPad popover would point: the position of the last touch seen.
-        public Vector2 PopoverPoint;
-
-        public void SetPopoverPointAtLastTouchPosition()
-        {
-            if (Input.touchCount > 0) PopoverPoint = Input.GetTouch(Input.touchCount - 1).position;
-        }
+        // There is no iPad popover here: the call does nothing.
+        public void SetPopoverPointAtLastTouchPosition() { }
     }
 
     public class Sharing

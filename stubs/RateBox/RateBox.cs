@@ -1,5 +1,5 @@
-// Stand-in for RateBox (PaperPlaneTools): the rating dialog. Show prints the box; the host answers
-// it with Rate (opens the store page) or Dismiss.
+// Stand-in for RateBox (PaperPlaneTools): the rating dialog. Show prints the box and keeps it in
+// Shown; nothing answers it.
 using UnityEngine;
 
 namespace PaperPlaneTools
@@ -78,19 +78,6 @@ namespace PaperPlaneTools
             };
             Debug.Log("RateBox: " + title + " - " + message + " [" + rateButton + "] [" + postponeButton + "]" +
                       (rejectButton != null ? " [" + rejectButton + "]" : ""));
-        }
-
-        // The player pressed the rate button: the store page opens.
-        public void Rate()
-        {
-            Shown = null;
-            Application.OpenURL(StoreUrl);
-        }
-
-        // The player pressed postpone or reject.
-        public void Dismiss()
-        {
-            Shown = null;
         }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         static readonly List<GameObject> _objects = new List<GameObject>();
         static readonly List<Object> _pendingDestroy = new List<Object>();
-        static readonly List<Behaviour> _pendingAwake = new List<Behaviour>();
         static bool _loading;
         static float _fixedAccumulator;
 
@@ -32,7 +31,6 @@ namespace UnityEngine
             }
             _objects.Clear();
             _pendingDestroy.Clear();
-            _pendingAwake.Clear();
             FrameUpdate = null;
             _fixedAccumulator = 0f;
             Time.Reset();
@@ -208,7 +206,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime => inFixedStep ? fixedDeltaTime : _deltaTime;
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static float timeSinceLevelLoad => time;
@@ -218,7 +215,6 @@ namespace UnityEngine
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             _deltaTime = dt * timeScale;
             time += _deltaTime;
@@ -227,7 +223,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = unscaledTime = unscaledDeltaTime = _deltaTime = 0f;
+            time = unscaledTime = _deltaTime = 0f;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
             frameCount = 0;

@@ -9,13 +9,11 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Material() { }
-        public Material(Material source) { color = source.color; }
     }
 
     public class Font : Object
     {
         public Material material = new Material();
-        public Font() { }
         public Font(string name) { this.name = name; }
     }
 
@@ -48,8 +46,6 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
             new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
-
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
 
         internal static Sprite FromPng(string path)
         {
@@ -145,8 +141,8 @@ namespace UnityEngine
         public AnimationClip clip;
     }
 
-    /// <summary>Keeps its parameters and triggers, and plays its one state's clip once a frame, held at
-    /// either end, sending the clip's events it passes.</summary>
+    /// <summary>Keeps its float parameters (a trigger does nothing), and plays its one state's clip once a
+    /// frame, held at either end, sending the clip's events it passes.</summary>
     public class Animator : Behaviour
     {
         public AnimationClip clip = new AnimationClip();
@@ -154,19 +150,17 @@ namespace UnityEngine
         public float speed = 1f;
         /// <summary>The float parameter the state's speed is multiplied by, as set in the controller; none by default.</summary>
         public string speedParameter;
-        public string lastTrigger;
         public System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
 
-        public void SetTrigger(string name) { lastTrigger = name; }
+        public void SetTrigger(string name) { }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { normalizedTime = normalizedTime };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer) => new[] { new AnimatorClipInfo { clip = clip } };
 
         void Update()
         {
             var from = normalizedTime;
-            var rate = speed * (speedParameter == null ? 1f : GetFloat(speedParameter));
+            var rate = speed * (speedParameter == null ? 1f : floats.TryGetValue(speedParameter, out var v) ? v : 0f);
             normalizedTime = Mathf.Clamp01(normalizedTime + rate * Time.deltaTime / clip.length);
             foreach (var e in clip.events)
             {
@@ -227,7 +221,5 @@ namespace UnityEngine
         {
             if (oneShot != null) Played?.Invoke(this, oneShot);
         }
-
-        internal static void ResetEvents() => Played = null;
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
         public bool isKinematic;
         public bool simulated = true;
         public RigidbodyConstraints2D constraints;
@@ -44,7 +43,7 @@ namespace UnityEngine
             if (!simulated || !gameObject.activeInHierarchy) return;
             if (!isKinematic)
             {
-                velocity += (Physics2D.gravity * gravityScale + _force / mass) * dt;
+                velocity += (Physics2D.gravity * gravityScale + _force) * dt;
                 if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
                 if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
             }

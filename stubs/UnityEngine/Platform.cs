@@ -152,8 +152,6 @@ namespace UnityEngine
         public static TextWriter Output;
         static TextWriter Writer => Output ?? Console.Out;
         public static void Log(object message) => Writer.WriteLine(message);
-        public static void LogWarning(object message) => Writer.WriteLine("warning: " + message);
-        public static void LogError(object message) => Writer.WriteLine("error: " + message);
     }
 
     /// <summary>Key-value settings kept in a file in a folder that is a setting.</summary>
@@ -189,13 +187,7 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : defaultValue;
         public static void SetFloat(string key, float value) => Values[key] = value.ToString("R", CultureInfo.InvariantCulture);
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Values.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
-        public static void SetString(string key, string value) => Values[key] = value;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
