@@ -79,8 +79,7 @@ public class LevelsLazyTests
     public void TappedAlarmWakesTheStrandToItsLineAndTheStoryGoesOnAfterTheSharingWindow()
     {
         var play = new Play(levelBeated: 204).ToMenu();
-        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
-        play.Wait(11f);
+        play.ContinueStory();
         Assert.Equal(205, play.Level.LevelId);
         var lazy = play.Logic<LazyLogic>();
 
@@ -96,7 +95,7 @@ public class LevelsLazyTests
         play.Wait(0.6f);
         Assert.False(lazy.Procrastination2AlarmAudioSource.isPlaying);
 
-        for (var i = 0; i < 30 && !play.Manager.ScreenshootButton.interactable; i++) play.Wait(0.5f);
+        play.WaitForSharingWindow();
         Assert.True(play.Click("CloseSharingWindow"));
         play.Wait(14f);
         Assert.Equal(301, play.Level.LevelId);

@@ -58,8 +58,7 @@ public class LevelsNothingTests
     public void PeacefulLevelEndsByItselfAndItsSharingWindowLeadsToTheNextLevel()
     {
         var play = new Play(levelBeated: 503).ToMenu();
-        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
-        play.Wait(11f);
+        play.ContinueStory();
         var nothing = play.Logic<NothingLogic>();
         Assert.True(nothing.PeacefulAudioSource.isPlaying);
 
@@ -71,7 +70,7 @@ public class LevelsNothingTests
         Assert.Equal(1f, nothing.PeacefulCentralTreeSpriteRenderer.color.a);
         Assert.Equal(Play.Text("level_dialogue_504_0"), play.Manager.GameLevelTopDialogueText.text);
 
-        for (var i = 0; i < 30 && !play.Manager.ScreenshootButton.interactable; i++) Run(0.5f);
+        play.WaitForSharingWindow();
         Assert.NotNull(play.Level.SharingTexture);
         Assert.True(play.Click("CloseSharingWindow"));
         Run(14f);

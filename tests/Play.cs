@@ -76,6 +76,20 @@ public class Play
         return Level;
     }
 
+    /// <summary>From the menu, plucks the play strand and lets the story start its next level.</summary>
+    public GameLevel ContinueStory(float settle = 11f)
+    {
+        Pluck(Logic<IntroLogic>().MenuPlayNode);
+        Wait(settle);
+        return Level;
+    }
+
+    /// <summary>Runs until the sharing window's buttons are up, for at most seconds.</summary>
+    public void WaitForSharingWindow(float seconds = 15f)
+    {
+        for (var t = 0f; t < seconds && !Manager.ScreenshootButton.interactable; t += 0.5f) Wait(0.5f);
+    }
+
     public T Logic<T>() where T : Component => Level.GetComponent<T>();
 
     /// <summary>The text of a key in the current language.</summary>

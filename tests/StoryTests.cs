@@ -33,8 +33,7 @@ public class StoryTests
     static Play FinishLevelOne()
     {
         var play = new Play().ToMenu();
-        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
-        play.Wait(11f);
+        play.ContinueStory();
         foreach (var strand in play.Level.FurRootNodes.ToList()) play.Pluck(strand);
         return play;
     }
@@ -82,8 +81,7 @@ public class StoryTests
     public void ReachingCuriousInStoryModeStepsOnToListen()
     {
         var play = new Play(levelBeated: 405).ToMenu();
-        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
-        play.Wait(16f);
+        play.ContinueStory(16f);
 
         Assert.Equal(502, play.Level.LevelId);
         Assert.True(play.Level.InStoryMode);
@@ -94,12 +92,11 @@ public class StoryTests
     public void FinishingProcrastinationRelabelsItsMenuItemOnTheWayToTheNextLevel()
     {
         var play = new Play(levelBeated: 105).ToMenu();
-        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
-        play.Wait(11f);
+        play.ContinueStory();
         Assert.Equal(201, play.Level.LevelId);
 
         play.Pluck(play.Strand("ProcrastinationStrand"), 5);
-        for (var i = 0; i < 30 && !play.Manager.ScreenshootButton.interactable; i++) play.Wait(0.5f);
+        play.WaitForSharingWindow();
         play.Click("CloseSharingWindow");
         play.Wait(14f);
 
@@ -114,7 +111,7 @@ public class StoryTests
     {
         var play = new Play(levelBeated: 105).ToMenu();
         play.StartLevel(106);
-        for (var i = 0; i < 40 && !play.Manager.ScreenshootButton.interactable; i++) play.Wait(0.5f);
+        play.WaitForSharingWindow(20f);
         Assert.True(play.Click("ScreenshootButton"));
         Assert.DoesNotContain("level_cover_word_106", NPBinding.Sharing.LastShared.Text);
         NPBinding.Sharing.Close(eShareResult.COMPLETED);
@@ -123,8 +120,7 @@ public class StoryTests
         Assert.Equal(0, play.Level.LevelId);
         Assert.Equal(105, play.Saved("NewestLevelPlayed"));
 
-        play.Pluck(play.Logic<IntroLogic>().MenuPlayNode);
-        play.Wait(11f);
+        play.ContinueStory();
         Assert.Equal(201, play.Level.LevelId);
     }
 
