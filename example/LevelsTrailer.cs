@@ -20,8 +20,6 @@ namespace Example
             var level = Levels.Level(id);
             var trailer = level.gameObject.AddComponent<TrailerLogic>();
             trailer.RootNodes = Enumerable.Range(0, 7).Select(i => Levels.Strand(level, "TrailerStrand" + i, 0f, activateOnInitialized: false)).ToList();
-            // The sharing screenshot is taken with the title up.
-            trailer.RootNodes[6].OnBrokenFromRootCallBack.AddListener(r => GameplayManager.Instance.CaptureSharingSreenShoot(1.5f));
             trailer.EmotionAudioClips = Enumerable.Range(0, 6).Select(i => new AudioClip { name = "Emotion" + i, length = 1f }).ToList();
             Fill.Refs(trailer);
             trailer.GameTitle.SetActive(false);

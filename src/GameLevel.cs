@@ -312,8 +312,8 @@ public class GameLevel : MonoBehaviour
     IEnumerator ShowHintDelay(float delay)
     {
         yield return new WaitForSeconds(delay);
-        // FinishLevel and QuitLevel do not clear ShouldShowHint here, so the hint is suppressed
-        // only if other code sets it to false before the delay ends.
+        // FinishLevel and QuitLevel clear ShouldShowHint through HideHintText, so the hint is
+        // suppressed once the level has ended.
         if (!ShouldShowHint)
         {
             yield break;
@@ -462,10 +462,11 @@ public class GameLevel : MonoBehaviour
 				break;
         }
 
-        // Uses <= so replaying the highest beaten level also counts as a first-time finish. This
-        // check must come before LevelBeated is updated below, or it would fail for a level just
-        // beaten.
-        if (PlayerPrefs.GetInt(GameConstant.PlayerPref.LevelBeated, 0) <= LevelId)
+        // Only a level past the highest beaten one counts as a first-time finish, and the menu
+        // (level 0) while no level is beaten. This check must come before LevelBeated is updated
+        // below, or it would fail for a level just beaten.
+        if (PlayerPrefs.GetInt(GameConstant.PlayerPref.LevelBeated, 0) < LevelId ||
+            PlayerPrefs.GetInt(GameConstant.PlayerPref.LevelBeated, 0) == 0)
         {
             AnalyticsEvent.Custom(GameConstant.AnalyticEventNames.FirstTimeFinishLevel,
                                   new Dictionary<string, object>()
@@ -482,9 +483,12 @@ public class GameLevel : MonoBehaviour
                 {"time", Time.time - _levelStartTime},
             });
 
-        AndroidJavaClass adsClass = new AndroidJavaClass("hair.valvarel.com.pluckitplugin.CallToShowAd");
-        adsClass.CallStatic<AndroidJavaObject>("getInstance").Call("RecordFinishGameLevel", LevelId.ToString(), 
-                                                                   (Time.time - _levelStartTime).ToString("0.00"));
+        using (AndroidJavaClass adsClass = new AndroidJavaClass("hair.valvarel.com.pluckitplugin.CallToShowAd"))
+        using (AndroidJavaObject ads = adsClass.CallStatic<AndroidJavaObject>("getInstance"))
+        {
+            ads.Call("RecordFinishGameLevel", LevelId.ToString(), 
+                     (Time.time - _levelStartTime).ToString("0.00"));
+        }
 
         // Both progress keys only ever increase, so replaying an earlier level does not lower
         // them. NewestLevelPlayed keeps only story levels, as the menu resumes after it.

@@ -822,10 +822,17 @@ public class GameplayManager : MonoBehaviour {
             // Roughly a 45% chance of an interstitial after any level but 1. The extra 2 seconds
             // lets the ad appear before the sharing window.
             if (CurrentGameLevel.LevelId != 1 && UnityEngine.Random.value > 0.55f) {
-                AndroidJavaClass activityClass =
-                    new AndroidJavaClass("hair.valvarel.com.pluckitplugin.CallToShowAd");
-                activityClass.CallStatic<AndroidJavaObject>("getInstance").Call("ShowInterstialAd");
+                using (AndroidJavaClass activityClass =
+                    new AndroidJavaClass("hair.valvarel.com.pluckitplugin.CallToShowAd"))
+                using (AndroidJavaObject ads = activityClass.CallStatic<AndroidJavaObject>("getInstance")) {
+                    ads.Call("ShowInterstialAd");
+                }
                 yield return new WaitForSeconds(2f);
+            }
+
+            // A level that has not captured its screenshot by now shares the screen as it is.
+            if (CurrentGameLevel.SharingTexture == null) {
+                yield return CaptureScreenShootHelper();
             }
 
             // The next level is not started here. HideSharingWindow starts it later from

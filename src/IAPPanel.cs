@@ -75,6 +75,7 @@ public class IAPPanel : MonoBehaviour
         ExtremeLoveTitle.color = new Color(ExtremeLoveTitle.color.r, ExtremeLoveTitle.color.g, ExtremeLoveTitle.color.b, 0f);
         GreatLoveTitle.color = new Color(GreatLoveTitle.color.r, GreatLoveTitle.color.g, GreatLoveTitle.color.b, 0f);
         GenerousLoveTitle.color = new Color(GenerousLoveTitle.color.r, GenerousLoveTitle.color.g, GenerousLoveTitle.color.b, 0f);
+        NoTitle.color = new Color(NoTitle.color.r, NoTitle.color.g, NoTitle.color.b, 0f);
 
         ExtremeLovePrice.color = new Color(ExtremeLovePrice.color.r, ExtremeLovePrice.color.g, ExtremeLovePrice.color.b, 0f);
         GreatLovePrice.color = new Color(GreatLovePrice.color.r, GreatLovePrice.color.g, GreatLovePrice.color.b, 0f);
@@ -156,6 +157,7 @@ public class IAPPanel : MonoBehaviour
         ExtremeLoveTitle.color = new Color(ExtremeLoveTitle.color.r, ExtremeLoveTitle.color.g, ExtremeLoveTitle.color.b, 0f);
         GreatLoveTitle.color = new Color(GreatLoveTitle.color.r, GreatLoveTitle.color.g, GreatLoveTitle.color.b, 0f);
         GenerousLoveTitle.color = new Color(GenerousLoveTitle.color.r, GenerousLoveTitle.color.g, GenerousLoveTitle.color.b, 0f);
+        NoTitle.color = new Color(NoTitle.color.r, NoTitle.color.g, NoTitle.color.b, 0f);
 
         ExtremeLovePrice.color = new Color(ExtremeLovePrice.color.r, ExtremeLovePrice.color.g, ExtremeLovePrice.color.b, 0f);
         GreatLovePrice.color = new Color(GreatLovePrice.color.r, GreatLovePrice.color.g, GreatLovePrice.color.b, 0f);

@@ -301,7 +301,7 @@ public class LevelItemMenu : MonoBehaviour
         {
             // 305 loads its alternate text, sprite and colour only after the scroll lands, so the
             // player sees the change happen.
-            LevelMenuItems.First(item => item.LevelId == level).SpecialChangeItem(AutoLocalization.SingletonScriptableObject<AutoLocalization.LocalizationData>.Entity.GetLocalizedText("level_cover_word_305_real"), Resources.Load("emoji/emoji_305_real") as Sprite, GameConstant.ThemeBgColor.Anger);
+            LevelMenuItems.First(item => item.LevelId == level).SpecialChangeItem(AutoLocalization.SingletonScriptableObject<AutoLocalization.LocalizationData>.Entity.GetLocalizedText("level_cover_word_305_real"), Resources.Load<Sprite>("emoji/emoji_305_real"), GameConstant.ThemeBgColor.Anger);
             StartCoroutine(ShowMenuHelper(onMenuShown, 1, targetedMenuItem));
         });
     }

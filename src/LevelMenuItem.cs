@@ -65,10 +65,11 @@ public class LevelMenuItem : MonoBehaviour
 	public void SpecialChangeItem(string levelWord,Sprite emojiSprite,Color coverColor)
 	{
 
-		// The colour and title change only after the fade-out finishes, and the new colour
+		// The image, colour and title change only after the fade-out finishes, and the new colour
 		// replaces the faded alpha.
 		SpriteImageColorAssigner.SpriteRenderer.DOFade(0, 0.5f).SetEase(Ease.OutSine).OnComplete(() => 
 		{
+			SpriteImageColorAssigner.SpriteRenderer.sprite = emojiSprite;
 			SpriteImageColorAssigner.SpriteRenderer.color = coverColor;
 			LevelTitle.text = levelWord;
 		});

@@ -443,8 +443,8 @@ public class PassionLogic : MonoBehaviour
             return;
         }
 
-        // This is integer division, so the factor is 1 only at index 0, which returns early, and 0
-        // for every other index. All other nodes get KeyNodeLerpFromColor.
+        // The factor falls from near 1 after the root towards 0 at the tip, so the nodes shade
+        // from KeyNodeLerpToColor to KeyNodeLerpFromColor.
         Color lerpColor = Color.Lerp(KeyNodeLerpFromColor, KeyNodeLerpToColor, (rootNode.FurLength - index) / rootNode.FurLength);
         childNode.SpriteRenderers[0].color = new Color(lerpColor.r, lerpColor.g, lerpColor.b, 1.0f);
     }

@@ -36,7 +36,7 @@ public class ProcrastinationLogic : MonoBehaviour {
             DialogueTextMesh.font = GameplayManager.Instance.LanguageFontMap[AutoLocalization.LocalizationData.Entity.CurrentLanguage];
             MeshRenderer meshRenderer = DialogueTextMesh.GetComponentInChildren<MeshRenderer>();
             meshRenderer.material = GameplayManager.Instance.LanguageFontMap[AutoLocalization.LocalizationData.Entity.CurrentLanguage].material;
-            // This also shows dialogue index 0 and its clip, the same line PlayDialogue1 uses.
+            // Line 0 of the current level: 201 says its one line through PlayDialogue1, 205 through this.
             DialogueTextMesh.text = GameConstant.GetLevelDialogue(GameplayManager.Instance.CurrentGameLevel.LevelId, 0);
             DialogueTextMesh.fontSize = Mathf.Clamp(27 - DialogueTextMesh.text.Length, 14, 20);
             AudioManager.Instance.PlayDialogue(GameConstant.GetLevelDialogueAudioClip(GameplayManager.Instance.CurrentGameLevel.LevelId, 0));

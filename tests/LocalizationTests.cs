@@ -31,7 +31,7 @@ public class LocalizationTests
     }
 
     [Fact]
-    public void UnknownTagsComeBackAsTheTagAndTrimmedCellsHaveNoText()
+    public void UnknownTagsComeBackAsTheTagAndEmptyTrailingCellsGiveEmptyText()
     {
         var data = Load("short\tOnly English\t\t");
 
@@ -39,7 +39,7 @@ public class LocalizationTests
         Assert.Equal("no_such_key", data.GetLocalizedText("no_such_key", "x"));
         Assert.Equal("", data.GetLocalizedText(new List<string>()));
         data.SetLanguage(AvailableLanguage.ChineseSimp);
-        Assert.Throws<KeyNotFoundException>(() => data.GetLocalizedText("short"));
+        Assert.Equal("", data.GetLocalizedText("short"));
     }
 
     [Fact]

@@ -124,5 +124,16 @@ public class StoryTests
         Assert.Equal(201, play.Level.LevelId);
     }
 
+    [Fact]
+    public void TheStoryReachingLevel305ShowsItsRealWordAndImageOnItsMenuItem()
+    {
+        var play = new Play(levelBeated: 304).ToMenu();
+        play.ContinueStory();
+        Assert.Equal(305, play.Level.LevelId);
+        var item = play.Manager.LevelMenu.LevelMenuItems.First(i => i.LevelId == 305);
+        Assert.Equal(Play.Text("level_cover_word_305_real"), item.LevelTitle.text);
+        Assert.Equal("emoji_305_real", item.SpriteImageColorAssigner.SpriteRenderer.sprite.name);
+    }
+
     static AutoLocalization.LocalizationData LocalizationData() => AutoLocalization.LocalizationData.Entity;
 }

@@ -184,16 +184,15 @@ namespace AutoLocalization
 			{
 				var lines = File.ReadAllLines(GetTranslationFileFullPath());
 
-				// Trim also strips trailing tabs, so empty trailing cells vanish and those
-				// languages get no entry for that row. An empty file has no lines[0] and throws
-				// here.
-				Columns = lines[0].Trim().Split('\t').ToList();
+				// Only spaces are trimmed, so empty trailing cells stay and those languages get an
+				// empty text. An empty file has no lines[0] and throws here.
+				Columns = lines[0].Trim(' ').Split('\t').ToList();
 
 				Data.Clear();
 
 				for (int i = 1; i < lines.Length; i++)
 				{
-					Data.Add(lines[i].Trim().Split('\t').ToList());
+					Data.Add(lines[i].Trim(' ').Split('\t').ToList());
 				}
 			}
 			else
@@ -221,9 +220,8 @@ namespace AutoLocalization
 			for (int y = 0; y < Data.Count; y++)
 			{
 				string tag = Data[y][0];
-				// Add throws on a repeated tag. Two blank lines would also collide, since each
-				// yields an empty tag.
-				CachedTranslations.Add(tag, new Dictionary<AvailableLanguage, string>());
+				// A repeated tag (or a second blank line, whose tag is empty) replaces the earlier row.
+				CachedTranslations[tag] = new Dictionary<AvailableLanguage, string>();
 
 				for (int x = 1; x < Data[y].Count; x++)
 				{

@@ -197,12 +197,14 @@ namespace UnityEngine
     }
 
     /// <summary>Loads files from dataPath/Resources: a .wav becomes an AudioClip of its real length, a .png a
-    /// Sprite of its real size.</summary>
+    /// Sprite of its real size. As in the engine, an untyped load of an image gives its texture, not its sprite.</summary>
     public static class Resources
     {
         static readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
 
-        public static Object Load(string path)
+        public static Object Load(string path) => Find(path) is Sprite sprite ? sprite.texture : Find(path);
+
+        static Object Find(string path)
         {
             var full = Path.Combine(Application.dataPath, "Resources", path);
             if (_loaded.TryGetValue(full, out var o)) return o;
@@ -213,7 +215,7 @@ namespace UnityEngine
             return o;
         }
 
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
+        public static T Load<T>(string path) where T : Object => Find(path) as T;
     }
 
     public static class Handheld
