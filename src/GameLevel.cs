@@ -208,94 +208,72 @@ public class GameLevel : MonoBehaviour
         switch (LevelId)
         {
             case 0:
-                var introLogic = GetComponent<IntroLogic>();
-                introLogic.StartIntro(firstTimeStartLevel);
+                GetComponent<IntroLogic>().StartIntro(firstTimeStartLevel);
                 break;
             case 2:
-                var passionLogic1 = GetComponent<PassionLogic>();
-                passionLogic1.PlayThinkingDialogues(1f, 1.5f);
+                GetComponent<PassionLogic>().PlayThinkingDialogues(1f, 1.5f);
                 break;
             case 103:
-                var passionLogic2 = GetComponent<PassionLogic>();
-                passionLogic2.StartPassion();
+                GetComponent<PassionLogic>().StartPassion();
                 break;
             case 4:
-                var passionLogic3 = GetComponent<PassionLogic>();
-                passionLogic3.StartMotivated();
+                GetComponent<PassionLogic>().StartMotivated();
                 break;
             case 5:
-                var passionLogic4 = GetComponent<PassionLogic>();
-                passionLogic4.StartAchievement();
+                GetComponent<PassionLogic>().StartAchievement();
                 break;
             case 202:
-                var lazyLogic1 = GetComponent<LazyLogic>();
-                lazyLogic1.StartBoring();
+                GetComponent<LazyLogic>().StartBoring();
                 break;
             case 203:
-                var lazyLogic2 = GetComponent<LazyLogic>();
-                lazyLogic2.StartDistraction();
+                GetComponent<LazyLogic>().StartDistraction();
                 break;
             case 204:
-                var lazyLogic4 = GetComponent<LazyLogic>();
-                lazyLogic4.StartTired();
+                GetComponent<LazyLogic>().StartTired();
                 break;
             case 101:
-                var happyLogic1 = GetComponent<HappyLogic>();
-                happyLogic1.StartHappy();
+                GetComponent<HappyLogic>().StartHappy();
                 break;
             case 301:
-                var angerLogic4 = GetComponent<AngerLogic>();
-                angerLogic4.StartAnger();
+                GetComponent<AngerLogic>().StartAnger();
                 break;
             case 302:
-                var angerLogic3 = GetComponent<AngerLogic>();
-                angerLogic3.StartStressed();
+                GetComponent<AngerLogic>().StartStressed();
                 break;
             case 303:
-                var angerLogic2 = GetComponent<AngerLogic>();
-                angerLogic2.StartHurry();
+                GetComponent<AngerLogic>().StartHurry();
                 break;
             case 304:
-                var obsessiveLogic = GetComponent<AngerLogic>();
-                obsessiveLogic.StartObsessive();
+                GetComponent<AngerLogic>().StartObsessive();
                 break;
             case 305:
-                var angerLogic = GetComponent<AngerLogic>();
-                angerLogic.StartDetermined();
+                GetComponent<AngerLogic>().StartDetermined();
                 break;
             case 402:
-                var sadLogic4 = GetComponent<SadLogic>();
-                sadLogic4.StartDisgusting();
+                GetComponent<SadLogic>().StartDisgusting();
                 break;
             case 404:
-                var sadLogic1 = GetComponent<SadLogic>();
-                sadLogic1.StartLost();
+                GetComponent<SadLogic>().StartLost();
                 break;
             case 405:
-                var sadLogic = GetComponent<SadLogic>();
-                sadLogic.StartFear();
+                GetComponent<SadLogic>().StartFear();
                 break;
             case 502:
-                var listenLogic = GetComponent<NothingLogic>();
-                listenLogic.StartListen();
+                GetComponent<NothingLogic>().StartListen();
                 break;
             case 504:
-                var meditationLogic = GetComponent<NothingLogic>();
-                meditationLogic.StartPeacefulLogic();
+                GetComponent<NothingLogic>().StartPeacefulLogic();
                 break;
             case 505:
-                var deadLogic = GetComponent<NothingLogic>();
-                deadLogic.StartEmotion();
+                GetComponent<NothingLogic>().StartEmotion();
                 break;
             case 1000:
-                var gratefulLogic = GetComponent<NothingLogic>();
-                gratefulLogic.StartGrateful();
+                GetComponent<NothingLogic>().StartGrateful();
                 break;
             case 106:
             case 107:
             case 108:
-                var trailerLogic = GetComponent<TrailerLogic>();
-                trailerLogic.StartTrailer();
+                GetComponent<TrailerLogic>().StartTrailer();
                 break;
             default:
                 break;
@@ -342,7 +320,7 @@ public class GameLevel : MonoBehaviour
     /// </summary>
     bool IsLevelFinished()
     {
-        switch ((int)LevelId)
+        switch (LevelId)
         {
             case 0:
             case 2:
@@ -554,7 +532,7 @@ public class GameLevel : MonoBehaviour
         // Child nodes near the root scale up by as much as 1.7x, easing exponentially to 1x at the
         // tip. For example, with FurLength 10, index 0 gets a factor of about 1.7 and index 9 gets
         // about 1.0.
-        childNode.transform.localScale *= 1 + 0.7f * EasingFunction.EaseInExpo(0, 1, ((float)(rootNode.FurLength - index) / (float)rootNode.FurLength));
+        childNode.transform.localScale *= 1 + 0.7f * EasingFunction.EaseInExpo(0, 1, ((rootNode.FurLength - index) / rootNode.FurLength));
     }
 
     public void FurActivateScaleUp(FurRootNode rootNode)
