@@ -159,7 +159,7 @@ public class FurRootNode : MonoBehaviour
         {
             foreach (var childrenNode in ChildrenNodes)
             {
-                childrenNode.gameObject.gameObject.SetActive(false);
+                childrenNode.gameObject.SetActive(false);
             }
         }
     }
@@ -211,7 +211,7 @@ public class FurRootNode : MonoBehaviour
             {
                 return Vector2.zero;
             }
-            Vector3 characterForceProjected = Vector3.zero;
+            Vector3 strongestProjectedForce = Vector3.zero;
 
             for (int i = 0; i < ChildrenNodes.Count; i++)
             {
@@ -222,14 +222,14 @@ public class FurRootNode : MonoBehaviour
                 if (angle < 25)
                 {
                     
-                    if (characterForceProjected.sqrMagnitude < Vector3.Project(ChildrenNodes[i].NetClipTouchingForce, GrowDirection).sqrMagnitude)
+                    if (strongestProjectedForce.sqrMagnitude < Vector3.Project(ChildrenNodes[i].NetClipTouchingForce, GrowDirection).sqrMagnitude)
                     {
-                        characterForceProjected = Vector3.Project(ChildrenNodes[i].NetClipTouchingForce, GrowDirection);
+                        strongestProjectedForce = Vector3.Project(ChildrenNodes[i].NetClipTouchingForce, GrowDirection);
                     }
                 }
             }
 
-            return characterForceProjected;
+            return strongestProjectedForce;
             
         }
     }
@@ -619,8 +619,7 @@ public class FurRootNode : MonoBehaviour
         if(_deactivated) return;
         if (OnClipHeadStayFurEventCallBack != null)
         {
-            var enumerator = ClipHeads.Keys;
-            foreach (var clipHead in enumerator)
+            foreach (var clipHead in ClipHeads.Keys)
             {
                 OnClipHeadStayFurEventCallBack.Invoke(this, clipHead);
             }
