@@ -572,7 +572,7 @@ public class GameplayManager : MonoBehaviour {
         VoiceOver = VoiceOverType.Cantonese;
         PlayerPrefs.SetInt("VoiceOver", (int) VoiceOver);
         PlayerPrefs.Save();
-        Instance.SetGameLanguage(2);
+        Instance.SetGameLanguage((int) AvailableLanguage.ChineseTrad);
         HideVoiceoverPanel();
     }
 
@@ -681,9 +681,9 @@ public class GameplayManager : MonoBehaviour {
         RateBox.Instance.Init(appstoreUrl, new RateBoxConditions() {
             MinSessionCount = 0,
             MinCustomEventsCount = 0,
-            DelayAfterInstallInSeconds = Mathf.CeilToInt(0),
-            DelayAfterLaunchInSeconds = Mathf.CeilToInt(0),
-            PostponeCooldownInSeconds = Mathf.CeilToInt(0f),
+            DelayAfterInstallInSeconds = 0,
+            DelayAfterLaunchInSeconds = 0,
+            PostponeCooldownInSeconds = 0,
             RequireInternetConnection = false
         });
         RateBox.Instance.AlertAdapter = null;
