@@ -156,14 +156,14 @@ public class LanguagePanel : MonoBehaviour
 	/// </summary>
 	public void ExchangeButton(LanguageSelectionButton button1, LanguageSelectionButton button2)
 	{
-		string b1t = button1.Text.text;
-		AutoLocalization.AvailableLanguage b1l = button1.Language;
+		string button1Text = button1.Text.text;
+		AutoLocalization.AvailableLanguage button1Language = button1.Language;
 
 		button1.Text.text = button2.Text.text;
 		button1.Language = button2.Language;
 
-		button2.Text.text = b1t;
-		button2.Language = b1l;
+		button2.Text.text = button1Text;
+		button2.Language = button1Language;
 	}
 
 	public void HidePanel()

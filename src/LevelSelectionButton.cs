@@ -25,7 +25,7 @@ public class LevelSelectionButton : MonoBehaviour
 		ClickedOnceCover.SetActive(false);
 
 		Images.ForEach(image => image.color = new Color(image.color.r,image.color.g,image.color.b,0));
-		Texts.ForEach(image => image.color = new Color(image.color.r,image.color.g,image.color.b,0));
+		Texts.ForEach(text => text.color = new Color(text.color.r,text.color.g,text.color.b,0));
 
 		Images.ForEach(image => image.DOFade(1, 0.5f).SetEase(Ease.InSine));
 		Texts.ForEach(text => text.DOFade(1, 0.5f).SetEase(Ease.InSine));

@@ -27,7 +27,7 @@ public class LevelSelectionPanel : MonoBehaviour
 		LevelTitleText.text = string.Empty;
 		_closed = false;
 		Images.ForEach(image => image.color = new Color(image.color.r,image.color.g,image.color.b,0));
-		Texts.ForEach(image => image.color = new Color(image.color.r,image.color.g,image.color.b,0));
+		Texts.ForEach(text => text.color = new Color(text.color.r,text.color.g,text.color.b,0));
 		// Defaults to 0 when nothing has been beaten, leaving only level 1 and below pressable.
 		int newestBeatedLevel = PlayerPrefs.GetInt("LevelBeated",0);
 		Images.ForEach(image => image.DOFade(1, 0.5f).SetEase(Ease.InSine));
