@@ -55,7 +55,7 @@ public class LazyLogic : MonoBehaviour {
             rootNode.LastNode.GetComponent<ProcrastinationLogic>().PlayDialogue1();
             // Child colliders are turned off so the player can no longer grab the strand while it
             // is pulled back.
-            rootNode.ChildrenNodes.ForEach(delegate (FurChildNode n) { n.Collider2D.enabled = false; });
+            rootNode.ChildrenNodes.ForEach(n => { n.Collider2D.enabled = false; });
             StartCoroutine(Procrastination1Event());
             StartCoroutine(Procrastination1PullBackFur(rootNode));
         }
@@ -78,7 +78,7 @@ public class LazyLogic : MonoBehaviour {
         yield return new WaitForSeconds(5f);
         var pullSpeed = new Vector2(0, 25f);
         rootNode.RigidBody2D.constraints = RigidbodyConstraints2D.FreezeRotation;
-        rootNode.ChildrenNodes.ForEach(delegate (FurChildNode c) { c.Rigidbody2D.constraints = RigidbodyConstraints2D.FreezeRotation; });
+        rootNode.ChildrenNodes.ForEach(c => { c.Rigidbody2D.constraints = RigidbodyConstraints2D.FreezeRotation; });
         // This loop never exits; it runs until the object is destroyed or disabled.
         while (true) {
             yield return new WaitForSeconds(Time.deltaTime);
@@ -196,7 +196,7 @@ public class LazyLogic : MonoBehaviour {
         yield return new WaitForSeconds(GameplayManager.Instance.CurrentGameLevel.ShowMenuDialogueTextOfIndex(1) + 0.5f);
         GameplayManager.Instance.CaptureSharingSreenShoot(0f);
         // Distract Hedgehog
-        DistractionFurLogics.ForEach(delegate (DistractionFurLogic l) { l.StartDistraction(); });
+        DistractionFurLogics.ForEach(l => { l.StartDistraction(); });
         // The real strand becomes pullable only once the decoy strands have started distracting.
         DistractionRealFurRootNode.ChangeCannotBePulled(false);
         yield return new WaitForSeconds(GameplayManager.Instance.CurrentGameLevel.ShowMenuDialogueTextOfIndex(2));

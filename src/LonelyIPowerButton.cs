@@ -42,7 +42,7 @@ public class LonelyIPowerButton : MonoBehaviour {
         // frame.
         if (transform.localPosition.y >= TargetYPos) {
             _off = true;
-            SpriteRenderers.ForEach(delegate (SpriteRenderer r) { r.DOFade(0f, 1f).SetEase(Ease.OutSine); });
+            SpriteRenderers.ForEach(r => { r.DOFade(0f, 1f).SetEase(Ease.OutSine); });
             SadLogic.IPowerOff();
         } else if (_nsDragging) {
             // Non-gesture drag raises the slider 20 units per second while NSDragging is called

@@ -71,7 +71,7 @@ public class LonelyWinPowerButton : MonoBehaviour {
         }
 
         _off = true;
-        PowerIconSpriteRenderers.ForEach(delegate (SpriteRenderer s) { s.DOFade(0, 1f).SetEase(Ease.OutSine); });
+        PowerIconSpriteRenderers.ForEach(s => { s.DOFade(0, 1f).SetEase(Ease.OutSine); });
         LoadingIcon.DOFade(1, 1f).SetEase(Ease.InSine).SetDelay(0.5f);
         GameplayManager.Instance.VibrateDeviceMedium();
         SadLogic.WinShutDown();
@@ -79,14 +79,12 @@ public class LonelyWinPowerButton : MonoBehaviour {
         AudioManager.Instance.PlaySoundEffect(WinPowerOffAudioClip);
         yield return new WaitForSeconds(0.8f);
         var timeCount = 0;
-        var currentRotateValue = -360f * 2;
         // Four spins of two turns each, 2.1 seconds apart, so about 8.4 seconds pass before
         // WinPowerOff.
         while (timeCount < 4) {
             LoadingIcon.gameObject.transform.DORotate(new Vector3(0, 0, 360f * 2), 2f, RotateMode.FastBeyond360).SetEase(Ease.OutSine);
             yield return new WaitForSeconds(2.1f);
             timeCount++;
-            currentRotateValue -= 360f * 2;
         }
         LoadingIcon.DOFade(0, 1f).SetEase(Ease.OutSine).SetDelay(0.5f);
         SadLogic.WinPowerOff();
